@@ -1,0 +1,21 @@
+using FluentValidation;
+using Belnero.Backend.Domain.Entities;
+using Belnero.Shared.Request.Product;
+using static Belnero.Shared.Exceptions.ResourceMessageException;
+
+namespace Belnero.Backend.Application.UseCases.Product.Commands.Register
+{
+    /// <summary>
+    /// Name is the only required field. Description and BarCode are trimmed later without a null
+    /// check.
+    /// </summary>
+    public class RegisterProductValidator : AbstractValidator<RequestProduct>
+    {
+        public RegisterProductValidator()
+        {
+            RuleFor(user => user.Name)
+               .NotEmpty()
+               .WithMessage(NAME_EMPTY);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Belnero.Backend.Domain.Security.Tokens;
+
+/// <summary>
+/// Supplies the current request's token string.
+/// </summary>
+public interface ITokenProvider
+{
+    string Value();
+}
