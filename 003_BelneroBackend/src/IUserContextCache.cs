@@ -18,5 +18,5 @@ public interface IUserContextCache
 
     Task<IReadOnlyList<ResponseUser>> GetUsersByCompanyAsync(long? companyId);
     Task<IReadOnlyList<long>> GetUsersByCompanyPagedAsync(long companyId, int page, int pageSize);
-    Task<IReadOnlyList<string>> GetUserContextsAsync(IEnumerable<(long userId, int version)> users);
+    Task<IReadOnlyList<string>> GetUserContextsAsync(IEnumerable<(long UserId, int Version)> users);
 }

@@ -23,6 +23,6 @@ public partial class StringConverter : JsonConverter<string>
         writer.WriteStringValue(value);
     }
 
-    [GeneratedRegex(@"\s+")]
+    [GeneratedRegex(@"[^\S\r\n]+")]
     private static partial Regex RemoveExtraWitheSpace();
 }

@@ -2,6 +2,7 @@ namespace Belnero.Shared.Request.Menu
 {
 	public class RequestMenu
 	{
+		public long Id { get; set; }
 		public string Name { get; set; }
 		public string Path { get; set; }
 		public string Icon { get; set; }

@@ -30,4 +30,5 @@ public sealed class DevOpsRepository : BaseEntity
     /// Null until the repository has been synchronized at least once.
     /// </summary>
     public DateTimeOffset? LastSynchronizedAt { get; set; }
+    public ICollection<DevOpsRepositoryAccess> Accesses { get; set; } = [];
 }

@@ -16,5 +16,14 @@ public enum DevOpsRepositoryPermission
     RunPipeline,
     Deploy,
     ApproveDeployment,
-    ManageAgents
+    ManageAgents,
+    ApproveDeployments,
+    Approve,
+    Execute,
+    RunPipelines,
+    PipelineRead,
+    ManageResources,
+    CreateResources,
+    DeployDevelopment,
+    DeployNonDevelopment
 }

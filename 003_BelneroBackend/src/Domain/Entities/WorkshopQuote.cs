@@ -10,8 +10,8 @@ namespace Belnero.Backend.Domain.Entities;
 [MapTo(typeof(ResponseWorkshopQuote),
     Ignore =
     [
-        nameof(CustomerName), nameof(VehicleDescription), nameof(MechanicName), nameof(PriceTableName), nameof(Lines),
-        nameof(GrossMarginPercent), nameof(AuditWarningCount)
+        "CustomerName", "VehicleDescription", "MechanicName", "PriceTableName", "Lines",
+        "GrossMarginPercent", "AuditWarningCount"
     ])]
 public sealed class WorkshopQuote : BaseEntity
 {

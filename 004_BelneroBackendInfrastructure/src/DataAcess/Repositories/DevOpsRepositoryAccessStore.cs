@@ -59,7 +59,7 @@ public sealed class DevOpsRepositoryAccessStore : IDevOpsRepositoryAccessStore
 
     public Task<bool> UserBelongsToCompanyAsync(long companyId, long userId, CancellationToken ct = default)
     {
-        return _db.Set<UserCompanyJob>().AnyAsync(x => x.CompanyId == companyId && x.UserId == userId, ct);
+        return _db.Set<UserCompanyJob>().AnyAsync(x => x.CompanyId == companyId && x.UserId == userId && x.User.Active, ct);
     }
 
     public async Task AddAsync(DevOpsRepositoryAccess access, CancellationToken ct = default)

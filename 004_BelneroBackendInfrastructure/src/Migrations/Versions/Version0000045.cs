@@ -12,7 +12,7 @@ namespace Belnero.Backend.Infrastructure.Migrations.Versions;
 [Migration(45, "Apply the protected demonstration administrator credential")]
 public sealed class Version0000045 : VersionBase
 {
-    private const string AdministratorEmail = "demo.admin@mail.example";
+    private const string AdministratorEmail = "admin@mail.example";
     private const string PasswordEnvironmentVariable = "BELNERO_DEMO_ADMIN_PASSWORD";
 
     public override void Up()

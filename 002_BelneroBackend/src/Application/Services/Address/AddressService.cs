@@ -36,7 +36,7 @@ namespace Belnero.Backend.Application.Services.Address
                 if (string.IsNullOrEmpty(token))
                     throw new InvalidOperationException("Token HubDeveloper não configurado por variável de ambiente.");
 
-                string url = $"https://ws.hubdodesenvolvedor.com.br/v2/cep/?cep={cleanCep}&token={token}";
+                string url = $"{_configuration["Settings:HubDeveloper:BaseUrl"] ?? "https://ws.hubdodesenvolvedor.com.br"}/v2/cep/?cep={cleanCep}&token={token}";
 
                 using (HttpClient httpClient = new())
                 {

@@ -23,7 +23,7 @@ internal static class CompanyEntityFactory
 
     public static void Apply(Belnero.Backend.Domain.Entities.Company company, RequestCompany request)
     {
-        request.ApplyFromRequestCompany(company);
+        company.ApplyFromRequestCompany(request);
         ApplyNormalizedValues(company, request);
 
         var address = CreateAddress(request.Address);

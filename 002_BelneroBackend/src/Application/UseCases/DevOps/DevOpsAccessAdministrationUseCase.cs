@@ -12,7 +12,7 @@ namespace Belnero.Backend.Application.UseCases.DevOps;
 public abstract class DevOpsAccessAdministrationUseCase<TRequest, TResponse>(ILoggedUser loggedUser)
     : UseCaseBase<TRequest, TResponse>
 {
-    protected User Actor { get; private set; } = null!;
+    protected Domain.Entities.User Actor { get; private set; } = null!;
     protected long CompanyId { get; private set; }
 
     /// <summary>

@@ -49,7 +49,7 @@ public sealed class ListDevOpsAccessUseCase : DevOpsAccessAdministrationUseCase<
         };
     }
 
-    private static ResponseDevOpsAccessUser MapUser(User user) => new()
+    private static ResponseDevOpsAccessUser MapUser(Domain.Entities.User user) => new()
     {
         Id = user.Id,
         UserIdentifier = user.UserIdentifier,

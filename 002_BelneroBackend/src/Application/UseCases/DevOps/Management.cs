@@ -104,7 +104,7 @@ internal static class DevOpsUseCaseSupport
     public static string RequiredReference(string? reference, string defaultBranch) =>
         string.IsNullOrWhiteSpace(reference) ? defaultBranch : reference.Trim();
 
-    public static bool IsAccessAdministrator(User user) =>
+    public static bool IsAccessAdministrator(Domain.Entities.User user) =>
         user.Roles?.Any(role =>
             role.Code == "PLATFORM_ADMIN" ||
             role.Code == "COMPANY_ADMIN" ||
@@ -138,6 +138,11 @@ internal static class DevOpsUseCaseSupport
             DevOpsRepositoryPermission.Deploy => access.CanDeploy,
             DevOpsRepositoryPermission.ApproveDeployments => access.CanApproveDeployments,
             DevOpsRepositoryPermission.ManageAgents => access.CanManageAgents,
+            DevOpsRepositoryPermission.Approve => access.CanApproveDeployments,
+            DevOpsRepositoryPermission.Execute or DevOpsRepositoryPermission.RunPipelines or DevOpsRepositoryPermission.DeployDevelopment => access.CanRunPipeline,
+            DevOpsRepositoryPermission.PipelineRead => access.CanViewPipelines,
+            DevOpsRepositoryPermission.ManageResources or DevOpsRepositoryPermission.CreateResources => access.CanManageAgents,
+            DevOpsRepositoryPermission.DeployNonDevelopment => access.CanDeploy,
             _ => false
         };
     }

@@ -16,5 +16,5 @@ public interface IGetPublicWorkshopQuoteUseCase
 /// </summary>
 public interface IDecidePublicWorkshopQuoteUseCase
 {
-    Task<ResponseWorkshopQuote> Execute((Guid token, RequestWorkshopQuoteDecision request) request);
+    Task<ResponseWorkshopQuote> Execute((Guid Token, RequestWorkshopQuoteDecision Decision) request);
 }

@@ -50,9 +50,11 @@ public sealed class SaveWorkshopCostSettingsUseCase : UseCaseBase<RequestWorksho
         // The request overwrites every mapped field, so the defaults here only matter for fields
         // the request leaves out.
         var settings = _settings ?? ListWorkshopBoardUseCase.NewDefaultSettings(_companyId);
+        var id = settings.Id;
         settings.ApplyFromRequestWorkshopCostSettings(request);
         // Set after the mapping so that a request can never move settings to another company.
         settings.CompanyId = _companyId;
+        settings.Id = id;
 
         // A loaded entity is assumed to be tracked, so only new settings need an explicit add.
         if (_settings is null)

@@ -14,7 +14,7 @@ public interface IDevOpsRepositoryAccessStore
         long userId,
         CancellationToken ct = default);
 
-    Task<IList<User>> ListCompanyUsersAsync(long companyId, CancellationToken ct = default);
+    Task<IList<Entities.User>> ListCompanyUsersAsync(long companyId, CancellationToken ct = default);
     /// <summary>
     /// Checked before access is granted, so a user from another company cannot be added.
     /// </summary>

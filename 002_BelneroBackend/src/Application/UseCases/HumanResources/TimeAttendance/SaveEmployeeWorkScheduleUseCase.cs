@@ -22,7 +22,7 @@ public sealed class SaveEmployeeWorkScheduleUseCase(
         ISaveEmployeeWorkScheduleUseCase
 {
     private long _companyId;
-    private User? _employee;
+    private Domain.Entities.User? _employee;
     private EmployeeWorkSchedule? _existing;
 
     protected override async Task ValidateBusinessRules(RequestEmployeeWorkSchedule request)

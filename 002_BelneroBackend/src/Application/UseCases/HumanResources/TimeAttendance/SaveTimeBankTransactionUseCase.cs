@@ -18,7 +18,7 @@ public sealed class SaveTimeBankTransactionUseCase(ILoggedUser loggedUser,
     IUnityOfWork unityOfWork) : UseCaseBase<RequestTimeBankTransaction, ResponseTimeBankTransaction>, ISaveTimeBankTransactionUseCase
 {
     private static readonly string[] TransactionTypes = ["Credit", "Debit", "Adjustment", "PayrollSettlement"];
-    private long _companyId; private User? _employee; private TimeBankTransaction? _existing;
+    private long _companyId; private Domain.Entities.User? _employee; private TimeBankTransaction? _existing;
 
     protected override async Task ValidateBusinessRules(RequestTimeBankTransaction request)
     {

@@ -33,7 +33,7 @@ public sealed class SaveTimeEntryUseCase(
     ];
     private long _companyId;
     private long _approverId;
-    private User? _employee;
+    private Domain.Entities.User? _employee;
     private TimeEntry? _existing;
     /// <summary>
     /// Captured before the entry is changed so ExecuteCore can detect the transition into Approved.
@@ -136,7 +136,7 @@ public sealed class SaveTimeEntryUseCase(
         // Bank rows are added only when the status changes into Approved, so saving an already
         // approved entry again does not book the same minutes twice. Moving to Adjusted or
         // PayrollExported adds nothing.
-        if (_previousStatus != "Approved" && request.Status == "Approved")
+        if (_previousStatus != "Approved" && request.Status == "Approved" && !(await repository.ListBankTransactionsAsync(_companyId)).Any(x => x.TimeEntryId == item.Id))
         {
             await AddTimeBankFromEntry(item);
             await unityOfWork.CommitAsync();

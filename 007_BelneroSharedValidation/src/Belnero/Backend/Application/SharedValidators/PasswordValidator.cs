@@ -3,7 +3,7 @@ using FluentValidation.Validators;
 
 namespace Belnero.Backend.Application.SharedValidators;
 
-internal class PasswordValidator<T>
+public class PasswordValidator<T>
     : PropertyValidator<T, string>
 {
     public override bool IsValid(

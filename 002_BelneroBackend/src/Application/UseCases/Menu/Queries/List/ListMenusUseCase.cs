@@ -1,3 +1,4 @@
+using Belnero.Backend.GeneratedMappings;
 using Belnero.Backend.Domain.Repositories.Menu;
 using Belnero.Shared.Request.Menu;
 using Belnero.Shared.Response.Menu;

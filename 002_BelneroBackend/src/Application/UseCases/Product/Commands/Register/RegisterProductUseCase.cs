@@ -1,3 +1,4 @@
+using Belnero.Backend.GeneratedMappings;
 using Belnero.Backend.Domain.Entities;
 using Belnero.Backend.Domain.Repositories;
 using Belnero.Backend.Domain.Repositories.Product;

@@ -1,3 +1,4 @@
+using Belnero.Backend.GeneratedMappings;
 using Belnero.Backend.Domain.Repositories.Product;
 using Belnero.Shared.Request.Shared;
 using Belnero.Shared.Response.Product;

@@ -1,5 +1,6 @@
 using Belnero.Backend.Application.UseCases.Role.Queries.ListRoles;
 using Belnero.Backend.Domain.Repositories.Role;
+using Belnero.Backend.GeneratedMappings;
 using Belnero.Backend.Domain.Services.LoggedUser;
 using Belnero.Shared.Request.Shared;
 using Belnero.Shared.Response.Role;

@@ -50,6 +50,7 @@ public class UpdateUserUseCase : UseCaseBase<RequestUser, ResponseUpdateUser>, I
 
     protected override async Task<ResponseUpdateUser> ExecuteCore(RequestUser request)
     {
+        (request.Id, request.UserIdentifier, request.Password, request.RegisterDate, request.Active, request.ContextVersion) = (_userToUpdate.Id, _userToUpdate.UserIdentifier, _userToUpdate.Password, _userToUpdate.RegisterDate, _userToUpdate.Active, _userToUpdate.ContextVersion + 1);
         _userToUpdate.ApplyFromRequestUser(request);
 
         var user = await _loggedUser.User();

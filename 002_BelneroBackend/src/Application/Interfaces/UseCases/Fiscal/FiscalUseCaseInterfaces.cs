@@ -1,0 +1,3 @@
+namespace Belnero.Backend.Application.Interfaces.UseCases.Fiscal;
+
+internal static class FiscalUseCaseInterfaces;

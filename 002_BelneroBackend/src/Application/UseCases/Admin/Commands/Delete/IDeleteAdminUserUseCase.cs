@@ -1,0 +1,6 @@
+namespace Belnero.Backend.Application.UseCases.Admin.Commands.Delete;
+
+public interface IDeleteAdminUserUseCase
+{
+    Task Execute(Guid userIdentifier);
+}

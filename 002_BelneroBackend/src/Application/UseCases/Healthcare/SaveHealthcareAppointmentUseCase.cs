@@ -1,0 +1,51 @@
+using Belnero.Backend.Domain.Entities;
+using Belnero.Backend.Domain.Repositories;
+using Belnero.Backend.Domain.Repositories.Healthcare;
+using Belnero.Backend.Domain.Services.LoggedUser;
+using Belnero.Backend.GeneratedMappings;
+using Belnero.Shared.Exceptions.Helpers;
+using Belnero.Shared.Request.Healthcare;
+using Belnero.Shared.Response.Healthcare;
+
+namespace Belnero.Backend.Application.UseCases.Healthcare;
+
+public sealed class SaveHealthcareAppointmentUseCase(ILoggedUser loggedUser, IHealthcareRepository repository, IUnityOfWork unityOfWork)
+    : UseCaseBase<RequestHealthcareAppointment, ResponseHealthcareAppointment>, ISaveHealthcareAppointmentUseCase
+{
+    private long _companyId;
+    private HealthcareAppointment? _existing;
+
+    protected override async Task ValidateBusinessRules(RequestHealthcareAppointment request)
+    {
+        _companyId = await ListHealthcareBoardUseCase.CurrentCompany(loggedUser);
+        var errors = new List<(string, string)>();
+        if (await repository.GetPatientAsync(request.PatientId, _companyId) is null) errors.Add(("PatientId", "Paciente nao encontrado."));
+        if (request.ScheduledStart == default) errors.Add(("ScheduledStart", "Inicio do agendamento e obrigatorio."));
+        if (request.ScheduledEnd < request.ScheduledStart) errors.Add(("ScheduledEnd", "Fim do agendamento deve ser maior ou igual ao inicio."));
+        if (request.ServiceAmount < 0) errors.Add(("ServiceAmount", "Valor nao pode ser negativo."));
+        if (request.Id > 0 && (_existing = await repository.GetAppointmentAsync(request.Id, _companyId)) is null)
+            errors.Add(("Id", "Agendamento nao encontrado."));
+        if (errors.Any()) throw HttpError.UnprocessableEntity(errors, "Falha na validacao");
+    }
+
+    protected override async Task<ResponseHealthcareAppointment> ExecuteCore(RequestHealthcareAppointment request)
+    {
+        var appointment = _existing ?? new HealthcareAppointment { CompanyId = _companyId };
+        appointment.PatientId = request.PatientId;
+        appointment.ProviderUserId = request.ProviderUserId;
+        appointment.ScheduledStart = ListHealthcareBoardUseCase.EnsureUtc(request.ScheduledStart)!.Value;
+        appointment.ScheduledEnd = ListHealthcareBoardUseCase.EnsureUtc(request.ScheduledEnd)!.Value;
+        appointment.AppointmentType = ListHealthcareBoardUseCase.NormalizeOrDefault(request.AppointmentType, "Consultation");
+        appointment.Status = ListHealthcareBoardUseCase.NormalizeOrDefault(request.Status, "Scheduled");
+        appointment.Specialty = ListHealthcareBoardUseCase.Normalize(request.Specialty);
+        appointment.LocationOrLink = ListHealthcareBoardUseCase.Normalize(request.LocationOrLink);
+        appointment.Reason = ListHealthcareBoardUseCase.Normalize(request.Reason);
+        appointment.Notes = ListHealthcareBoardUseCase.Normalize(request.Notes);
+        appointment.ServiceAmount = request.ServiceAmount;
+        appointment.GenerateReceivable = request.GenerateReceivable;
+        appointment.ReceivableDueDate = ListHealthcareBoardUseCase.EnsureUtc(request.ReceivableDueDate);
+        if (_existing is null) await repository.AddAppointmentAsync(appointment);
+        await unityOfWork.CommitAsync();
+        return appointment.MapToResponseHealthcareAppointment();
+    }
+}

@@ -1,0 +1,25 @@
+using Belnero.Backend.Domain.Repositories.User;
+using Belnero.Backend.Domain.Services.LoggedUser;
+using Belnero.Backend.GeneratedMappings;
+using Belnero.Shared.Exceptions.Helpers;
+using Belnero.Shared.Request.Shared;
+using Belnero.Shared.Response.User;
+
+namespace Belnero.Backend.Application.UseCases.HumanResources.ListEmployees;
+
+/// <summary>
+/// Lists one page of the users linked to the current company.
+/// </summary>
+public sealed class ListEmployeesUseCase(ILoggedUser loggedUser, IUserReadOnlyRepository userRepository)
+    : UseCaseBase<PageParams, IList<ResponseEmployee>>, IListEmployeesUseCase
+{
+    protected override async Task<IList<ResponseEmployee>> ExecuteCore(PageParams request)
+    {
+        var users = await userRepository.ListByCompanyAsync(await CurrentCompany(loggedUser), request);
+        return users.Select(user => user.MapToResponseEmployee()).ToList();
+    }
+
+    internal static async Task<long> CurrentCompany(ILoggedUser loggedUser) =>
+        (await loggedUser.User()).CurrentCompanyId
+        ?? throw HttpError.UnprocessableEntity([("CurrentCompanyId", "Usuario sem empresa atual.")], "Falha na validacao");
+}

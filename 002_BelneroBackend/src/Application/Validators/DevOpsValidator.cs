@@ -1,0 +1,1 @@
+namespace Belnero.Backend.Application.Validators.DevOpsValidator;

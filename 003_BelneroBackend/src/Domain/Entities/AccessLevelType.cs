@@ -1,0 +1,10 @@
+namespace Belnero.Backend.Domain.Entities;
+
+public enum AccessLevelType
+{
+    User,
+    Manager,
+    Administrator,
+    Operator,
+    Viewer
+}

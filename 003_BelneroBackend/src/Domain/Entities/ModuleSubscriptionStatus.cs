@@ -1,0 +1,9 @@
+namespace Belnero.Backend.Domain.Entities;
+
+public enum ModuleSubscriptionStatus
+{
+    Trial,
+    Active,
+    Suspended,
+    Cancelled
+}

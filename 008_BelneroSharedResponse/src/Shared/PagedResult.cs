@@ -1,0 +1,3 @@
+namespace Belnero.Shared.Response.PagedResult;
+
+public class PagedResult<T>;

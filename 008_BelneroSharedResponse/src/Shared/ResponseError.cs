@@ -1,0 +1,3 @@
+namespace Belnero.Shared.Response;
+
+public class ResponseError;

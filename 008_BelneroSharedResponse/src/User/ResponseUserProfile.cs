@@ -1,0 +1,3 @@
+namespace Belnero.Shared.Response.User;
+
+public class ResponseUserProfile : ResponseUser;

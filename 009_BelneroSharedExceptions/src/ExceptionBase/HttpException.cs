@@ -1,0 +1,9 @@
+namespace Belnero.Shared.Exceptions.ExceptionBase;
+
+public class HttpException : HttpExceptionBase
+{
+    public HttpException(string message, int statusCode, object? errorPayload = null)
+        : base(message, statusCode, errorPayload)
+    {
+    }
+}
