@@ -20,7 +20,7 @@ pg_ctlcluster $cluster start 2>/dev/null || true
 for _ in $(seq 30); do pg_isready -h 127.0.0.1 -q && break; sleep 1; done
 su postgres -c "psql -qc \"ALTER USER postgres PASSWORD 'postgres';\"" >/dev/null
 
-redis-cli ping >/dev/null 2>&1 || redis-server --daemonize yes --bind 127.0.0.1 >/dev/null
+redis-cli ping >/dev/null 2>&1 || redis-server --daemonize yes --bind 127.0.0.1 --dir /tmp >/dev/null
 
 if ! (exec 3<>/dev/tcp/127.0.0.1/2525) 2>/dev/null; then
   nohup /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 >/tmp/belnero-smtp.log 2>&1 &

@@ -49,7 +49,7 @@ public sealed class CommercialFinanceTests(ApiFixture api)
         var order = await Post(client, "/api/commercial/service-orders", new { customerId, orderNumber = "OS-LUA-1", title = "Manutencao", estimatedAmount = 300, generateReceivable = true }, HttpStatusCode.Created);
         var orderId = order.GetProperty("id").GetInt64();
         var receivableId = order.GetProperty("financialReceivableId").GetInt64();
-        await Post(client, "/api/commercial/service-orders", new { id = orderId, customerId, title = "Manutencao", estimatedAmount = 300, actualAmount = 450, generateReceivable = true }, HttpStatusCode.OK);
+        await Post(client, "/api/commercial/service-orders", new { id = orderId, customerId, orderNumber = "OS-LUA-1", title = "Manutencao", estimatedAmount = 300, actualAmount = 450, generateReceivable = true }, HttpStatusCode.OK);
 
         var board = await ApiFixture.ReadJson(await client.GetAsync("/api/finance"));
         var receivables = board.GetProperty("receivables").EnumerateArray().Where(x => x.GetProperty("sourceId").GetInt64() == orderId && x.GetProperty("sourceType").GetString() == "CommercialServiceOrder").ToList();

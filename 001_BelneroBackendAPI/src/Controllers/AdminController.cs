@@ -10,6 +10,7 @@ using Belnero.Backend.Application.UseCases.Company.Queries.GetById;
 using Belnero.Backend.Application.UseCases.Company.Queries.List;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
+using Belnero.Shared.Exceptions.Helpers;
 using Belnero.Shared.Request.Shared;
 using Belnero.Shared.Request.User;
 using Belnero.Shared.Request.Company;
@@ -97,8 +98,7 @@ public class AdminController : ControllerBase
         [FromQuery] long companyId,
         [FromServices] IGetCompanyByIdUseCase findCompany)
     {
-        var company = await findCompany.Execute(companyId);
-        return company is null ? NotFound() : Ok(company);
+        return Ok(await findCompany.Execute(companyId) ?? throw HttpError.NotFound("Empresa nao encontrada."));
     }
 
     [Authorize(Roles = "Administrator,Company Administrator")]

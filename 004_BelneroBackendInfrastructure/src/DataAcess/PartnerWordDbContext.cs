@@ -72,6 +72,10 @@ public class PartnerWordDbContext(DbContextOptions options) : DbContext(options)
         modelBuilder.Entity<HealthcareClinicalEncounter>().Property(x => x.TemplatePayloadJson).HasColumnType("jsonb");
         modelBuilder.Entity<HealthcareClinicalTemplateField>().Property(x => x.OptionsJson).HasColumnType("jsonb");
 
+        // Strings the entities declare non-nullable may still be NULL in their columns; the columns themselves say what is required.
+        foreach (var property in modelBuilder.Model.GetEntityTypes().SelectMany(e => e.GetProperties()).Where(p => p.ClrType == typeof(string) && !p.IsKey()))
+            property.IsNullable = true;
+
         modelBuilder.ApplyConfigurationsFromAssembly(typeof(PartnerWordDbContext).Assembly);
 
         foreach (var entity in modelBuilder.Model.GetEntityTypes())

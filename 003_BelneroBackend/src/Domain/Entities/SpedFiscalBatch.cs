@@ -41,6 +41,6 @@ public sealed class SpedFiscalBatch : BaseEntity
     /// Stays null until the file is downloaded.
     /// </summary>
     public DateTime? DownloadedAt { get; set; }
-    public string? ErrorMessage { get; set; }
-    public string? Notes { get; set; }
+    public string ErrorMessage { get; set; } = null!;
+    public string Notes { get; set; } = null!;
 }

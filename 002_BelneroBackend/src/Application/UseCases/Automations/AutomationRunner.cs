@@ -116,11 +116,11 @@ public sealed class AutomationRunner : IAutomationRunner
             });
 
             await WaitReadyAsync(endpoint, ct);
-            var created2 = await SendAsync(_webDriver, HttpMethod.Post, endpoint + "session", new JsonObject
+            var newSession = await SendAsync(_webDriver, HttpMethod.Post, endpoint + "session", new JsonObject
             {
                 ["capabilities"] = new JsonObject { ["alwaysMatch"] = new JsonObject { ["browserName"] = "chrome" } }
             }, ct);
-            session = $"{endpoint}session/{created2!["value"]!["sessionId"]}/";
+            session = $"{endpoint}session/{newSession!["value"]!["sessionId"]}/";
             var url = $"https://www.google.com/search?hl=pt-BR&q={Uri.EscapeDataString("temperatura " + city)}";
             await SaveAsync(runGuid, logs, $"Abrindo {url}.");
             string? navigationError = null;
