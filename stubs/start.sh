@@ -10,6 +10,7 @@ command -v redis-server >/dev/null || need+=(redis-server)
 python3 -c 'import aiosmtpd' 2>/dev/null || /usr/bin/python3 -c 'import aiosmtpd' 2>/dev/null || need+=(python3-aiosmtpd)
 command -v chromedriver >/dev/null || need+=(chromium chromium-driver)
 command -v git >/dev/null || need+=(git)
+ldconfig -p | grep -q libicuuc || need+=(libicu72)
 if [ ${#need[@]} -gt 0 ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
@@ -23,7 +24,7 @@ su postgres -c "psql -qc \"ALTER USER postgres PASSWORD 'postgres';\"" >/dev/nul
 redis-cli ping >/dev/null 2>&1 || redis-server --daemonize yes --bind 127.0.0.1 --dir /tmp >/dev/null
 
 if ! (exec 3<>/dev/tcp/127.0.0.1/2525) 2>/dev/null; then
-  nohup /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 >/tmp/belnero-smtp.log 2>&1 &
+  PYTHONUNBUFFERED=1 nohup /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 >/tmp/belnero-smtp.log 2>&1 &
 fi
 
 for script in */start.sh; do
