@@ -131,7 +131,7 @@ public class MenuController : ControllerBase
         // call then depends on how that extension handles null.
         var request = new RequestUploadMenuIcon
         {
-            IconFile = iconFile?.ToRequestFile()
+            IconFile = iconFile.ToRequestFile()
         };
 
         var response = await uploadMenuIconUseCase.Execute(request);

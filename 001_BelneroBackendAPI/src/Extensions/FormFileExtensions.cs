@@ -5,9 +5,9 @@ namespace Belnero.Backend.API.Extensions;
 
 internal static class FormFileExtensions
 {
-    public static IRequestUploadedFile ToRequestFile(this IFormFile file)
+    public static IRequestUploadedFile? ToRequestFile(this IFormFile? file)
     {
-        return new FormFileRequest(file);
+        return file is null ? null : new FormFileRequest(file);
     }
 
     private sealed class FormFileRequest : IRequestUploadedFile
