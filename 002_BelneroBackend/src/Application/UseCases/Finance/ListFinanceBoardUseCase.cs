@@ -33,10 +33,5 @@ public sealed class ListFinanceBoardUseCase(ILoggedUser loggedUser, IFinanceRepo
 
     internal static string? Normalize(string? value) => ListWorkshopBoardUseCase.Normalize(value);
 
-    internal static DateTime EnsureUtc(DateTime value) => value.Kind switch
-    {
-        DateTimeKind.Utc => value,
-        DateTimeKind.Local => value.ToUniversalTime(),
-        _ => DateTime.SpecifyKind(value, DateTimeKind.Utc)
-    };
+    internal static DateTime EnsureUtc(DateTime value) => HumanResources.Recruitment.ListRecruitmentBoardUseCase.EnsureUtc(value);
 }

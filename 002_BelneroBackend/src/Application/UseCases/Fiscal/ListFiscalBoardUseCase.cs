@@ -1,6 +1,5 @@
 using Belnero.Backend.Domain.Repositories.Fiscal;
 using Belnero.Backend.Domain.Services.LoggedUser;
-using Belnero.Shared.Exceptions.Helpers;
 using Belnero.Shared.Response.Fiscal;
 using Microsoft.Extensions.Options;
 
@@ -25,18 +24,9 @@ public sealed class ListFiscalBoardUseCase(
         SpedFiscalBatches = (await repository.ListSpedFiscalBatchesAsync(_companyId)).Select(FiscalMapper.Map).ToList()
     };
 
-    internal static async Task<long> CurrentCompany(ILoggedUser loggedUser)
-    {
-        var user = await loggedUser.User();
-        return user.CurrentCompanyId ?? throw HttpError.UnprocessableEntity("CurrentCompanyId", "Usuario sem empresa atual.", "Falha na validacao");
-    }
+    internal static Task<long> CurrentCompany(ILoggedUser loggedUser) => Workshop.ListWorkshopBoardUseCase.CurrentCompany(loggedUser);
 
-    internal static string? Normalize(string? value) => string.IsNullOrWhiteSpace(value) ? null : value.Trim();
+    internal static string? Normalize(string? value) => Workshop.ListWorkshopBoardUseCase.Normalize(value);
 
-    internal static DateTime EnsureUtc(DateTime value) => value.Kind switch
-    {
-        DateTimeKind.Utc => value,
-        DateTimeKind.Local => value.ToUniversalTime(),
-        _ => DateTime.SpecifyKind(value, DateTimeKind.Utc)
-    };
+    internal static DateTime EnsureUtc(DateTime value) => HumanResources.Recruitment.ListRecruitmentBoardUseCase.EnsureUtc(value);
 }

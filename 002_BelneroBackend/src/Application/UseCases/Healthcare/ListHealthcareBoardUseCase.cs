@@ -2,7 +2,6 @@ using System.Text.Json;
 using Belnero.Backend.Domain.Repositories.Healthcare;
 using Belnero.Backend.Domain.Services.LoggedUser;
 using Belnero.Backend.GeneratedMappings;
-using Belnero.Shared.Exceptions.Helpers;
 using Belnero.Shared.Response.Healthcare;
 
 namespace Belnero.Backend.Application.UseCases.Healthcare;
@@ -22,23 +21,13 @@ public sealed class ListHealthcareBoardUseCase(ILoggedUser loggedUser, IHealthca
         Encounters = (await repository.ListEncountersAsync(_companyId)).Select(x => x.MapToResponseHealthcareClinicalEncounter()).ToList()
     };
 
-    internal static async Task<long> CurrentCompany(ILoggedUser loggedUser)
-    {
-        var user = await loggedUser.User();
-        return user.CurrentCompanyId ?? throw HttpError.UnprocessableEntity("CurrentCompanyId", "Usuario sem empresa atual.", "Falha na validacao");
-    }
+    internal static Task<long> CurrentCompany(ILoggedUser loggedUser) => Workshop.ListWorkshopBoardUseCase.CurrentCompany(loggedUser);
 
-    internal static string? Normalize(string? value) => string.IsNullOrWhiteSpace(value) ? null : value.Trim();
+    internal static string? Normalize(string? value) => Workshop.ListWorkshopBoardUseCase.Normalize(value);
 
     internal static string NormalizeOrDefault(string? value, string fallback) => Normalize(value) ?? fallback;
 
-    internal static DateTime? EnsureUtc(DateTime? value) => value switch
-    {
-        null => null,
-        { Kind: DateTimeKind.Utc } => value,
-        { Kind: DateTimeKind.Local } => value.Value.ToUniversalTime(),
-        _ => DateTime.SpecifyKind(value.Value, DateTimeKind.Utc)
-    };
+    internal static DateTime? EnsureUtc(DateTime? value) => HumanResources.Recruitment.ListRecruitmentBoardUseCase.EnsureUtc(value);
 
     internal static bool IsJson(string? value)
     {

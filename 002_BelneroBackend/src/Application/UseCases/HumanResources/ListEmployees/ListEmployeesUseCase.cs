@@ -1,7 +1,6 @@
 using Belnero.Backend.Domain.Repositories.User;
 using Belnero.Backend.Domain.Services.LoggedUser;
 using Belnero.Backend.GeneratedMappings;
-using Belnero.Shared.Exceptions.Helpers;
 using Belnero.Shared.Request.Shared;
 using Belnero.Shared.Response.User;
 
@@ -19,7 +18,5 @@ public sealed class ListEmployeesUseCase(ILoggedUser loggedUser, IUserReadOnlyRe
         return users.Select(user => user.MapToResponseEmployee()).ToList();
     }
 
-    internal static async Task<long> CurrentCompany(ILoggedUser loggedUser) =>
-        (await loggedUser.User()).CurrentCompanyId
-        ?? throw HttpError.UnprocessableEntity([("CurrentCompanyId", "Usuario sem empresa atual.")], "Falha na validacao");
+    internal static Task<long> CurrentCompany(ILoggedUser loggedUser) => Workshop.ListWorkshopBoardUseCase.CurrentCompany(loggedUser);
 }

@@ -1,6 +1,5 @@
 using Belnero.Backend.Domain.Repositories.HumanResources;
 using Belnero.Backend.Domain.Services.LoggedUser;
-using Belnero.Shared.Exceptions.Helpers;
 using Belnero.Shared.Response.User;
 
 namespace Belnero.Backend.Application.UseCases.HumanResources.Recruitment;
@@ -22,13 +21,9 @@ public sealed class ListRecruitmentBoardUseCase(ILoggedUser loggedUser, IRecruit
         Offers = (await repository.ListOffersAsync(_companyId)).Select(RecruitmentMapper.Map).ToList()
     };
 
-    internal static async Task<long> CurrentCompany(ILoggedUser loggedUser)
-    {
-        var user = await loggedUser.User();
-        return user.CurrentCompanyId ?? throw HttpError.UnprocessableEntity([("CurrentCompanyId", "Usuario sem empresa atual.")], "Falha na validacao");
-    }
+    internal static Task<long> CurrentCompany(ILoggedUser loggedUser) => Workshop.ListWorkshopBoardUseCase.CurrentCompany(loggedUser);
 
-    internal static string? Normalize(string? value) => string.IsNullOrWhiteSpace(value) ? null : value.Trim();
+    internal static string? Normalize(string? value) => Workshop.ListWorkshopBoardUseCase.Normalize(value);
 
     internal static DateTime EnsureUtc(DateTime value) => value.Kind switch
     {
