@@ -63,7 +63,7 @@ def git_dir(full):
 def git(full, *args, data=None, env=None, check=True):
     run_env = dict(os.environ, GIT_AUTHOR_NAME=USER["login"], GIT_AUTHOR_EMAIL=USER["email"],
                    GIT_COMMITTER_NAME=USER["login"], GIT_COMMITTER_EMAIL=USER["email"], **(env or {}))
-    result = subprocess.run(["git", "--git-dir", git_dir(full), *args], input=data, capture_output=True, env=run_env, cwd=DATA)
+    result = subprocess.run(["git", "-c", "core.quotePath=false", "--git-dir", git_dir(full), *args], input=data, capture_output=True, env=run_env, cwd=DATA)
     if check and result.returncode != 0:
         raise ApiError(500, result.stderr.decode(errors="replace").strip())
     return result

@@ -100,7 +100,9 @@ public sealed class AdminTests(ApiFixture api)
     public async Task Companies_are_created_read_updated_provisioned_and_deleted()
     {
         var client = await api.AdminClientAsync();
-        var id = Id(await Send(client, HttpMethod.Post, "/api/Admin/company/create", new { corporateName = "Oficina Alfa LTDA", tradeName = "Oficina Alfa" }, HttpStatusCode.Created));
+        var id = Id(await Send(client, HttpMethod.Post, "/api/Admin/company/create", new { corporateName = "Oficina Alfa LTDA", tradeName = "Oficina Alfa", document = new { type = "CNPJ", number = "45.997.418/0001-53" } }, HttpStatusCode.Created));
+        var duplicate = await Send(client, HttpMethod.Post, "/api/Admin/company/create", new { corporateName = "Oficina Alfa Filial", tradeName = "Alfa Filial", document = new { type = "CNPJ", number = "45.997.418/0001-53" } }, HttpStatusCode.UnprocessableEntity);
+        Assert.Equal("Ja existe uma empresa com esse documento.", duplicate.GetProperty("errors")[0].GetProperty("message").GetString());
         await Send(client, HttpMethod.Put, "/api/Admin/company/update", new { id, corporateName = "Oficina Alfa LTDA", tradeName = "Alfa Motors" }, HttpStatusCode.OK);
         Assert.Equal("Alfa Motors", (await Send(client, HttpMethod.Get, $"/api/Admin/company/get?companyId={id}", null, HttpStatusCode.OK)).GetProperty("tradeName").GetString());
         Assert.Contains((await Send(client, HttpMethod.Get, "/api/Admin/company/list?pageSize=2000", null, HttpStatusCode.OK)).EnumerateArray(), company => Id(company) == id);

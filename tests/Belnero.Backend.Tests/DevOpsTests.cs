@@ -75,7 +75,7 @@ public sealed class DevOpsTests(ApiFixture api)
     public async Task A_file_is_saved_read_changed_and_deleted()
     {
         var (client, repo) = await DemoAsync();
-        var path = $"docs/{Unique("nota")}.md";
+        var path = $"docs/{Unique("relatório")}.md";
         await SaveFileAsync(client, repo, path, "primeira versao", "Adiciona nota");
         var first = await Send(client, Get, $"{repo}/file?path={path}");
         Assert.Equal("primeira versao", Text(first, "content"));

@@ -122,7 +122,7 @@ public sealed class FiscalTests(ApiFixture api)
         var file = await client.GetAsync($"/api/fiscal/sped-fiscal/batches/{batch.GetProperty("id").GetInt64()}/download");
         Assert.Equal(HttpStatusCode.OK, file.StatusCode);
         var lines = (await file.Content.ReadAsStringAsync()).Split("\r\n");
-        Assert.StartsWith("|0000|020|0|01022023|28022023|", lines[0]);
+        Assert.StartsWith("|0000|020|0|01022023|28022023|BELNERO|", lines[0]);
         Assert.Contains(lines, x => x.StartsWith("|C100|1|0|P98765432000110|55|00|1|123|35230212345678000190550010000004561000004567|"));
         Assert.Equal(2, lines.Count(x => x.StartsWith("|C170|")));
         Assert.Contains("|E110|18|", string.Join("\n", lines));

@@ -39,7 +39,8 @@ public sealed class HealthcareTests(ApiFixture api)
         await Post(client, "/api/healthcare/patients", new { id = patientId, fullName = "Maria Silva Souza", allergies = "Penicilina" }, HttpStatusCode.OK);
         var start = DateTime.UtcNow.AddDays(1);
         var appointmentId = await Create(client, "/api/healthcare/appointments", new { patientId, scheduledStart = start, scheduledEnd = start.AddMinutes(30) });
-        await Post(client, "/api/healthcare/appointments", new { id = appointmentId, patientId, scheduledStart = start, scheduledEnd = start.AddHours(1), status = "Confirmed" }, HttpStatusCode.OK);
+        var billed = await Post(client, "/api/healthcare/appointments", new { id = appointmentId, patientId, scheduledStart = start, scheduledEnd = start.AddHours(1), status = "Confirmed", generateReceivable = true, serviceAmount = 180 }, HttpStatusCode.OK);
+        Assert.True(billed.GetProperty("financialReceivableId").GetInt64() > 0);
         var encounter = await Post(client, "/api/healthcare/encounters", new { id = encounterId, patientId, appointmentId, status = "Signed", summary = "Retorno em 15 dias" }, HttpStatusCode.OK);
         Assert.Equal(appointmentId, encounter.GetProperty("appointmentId").GetInt64());
 

@@ -38,16 +38,17 @@ public sealed class TimeAttendanceTests(ApiFixture api)
         var entry = new { userIdentifier, entryDate = "2026-05-04T00:00:00Z", clockIn = "2026-05-04T08:10:00Z", clockOut = "2026-05-04T18:00:00Z", regularMinutes = 480, overtimeMinutes = 50, delayMinutes = 10 };
         var entryId = await Post(client, "entries", entry);
         Assert.Equal(0, await Balance(client, userIdentifier));
+        await Post(client, "bank", new { userIdentifier, timeEntryId = entryId, referenceDate = "2026-05-04T00:00:00Z", transactionType = "Adjustment", minutes = 10, reason = "Ajuste manual" });
 
         await Post(client, "entries", new { id = entryId, entry.userIdentifier, entry.entryDate, entry.regularMinutes, entry.overtimeMinutes, entry.delayMinutes, status = "Approved" }, HttpStatusCode.OK);
-        Assert.Equal(40, await Balance(client, userIdentifier));
+        Assert.Equal(50, await Balance(client, userIdentifier));
 
         await Post(client, "adjustments", new { timeEntryId = entryId, requestedClockIn = "2026-05-04T08:00:00Z", reason = "Esqueci de bater", status = "Approved" });
         await Post(client, "entries", new { id = entryId, entry.userIdentifier, entry.entryDate, entry.regularMinutes, entry.overtimeMinutes, entry.delayMinutes, status = "Approved" }, HttpStatusCode.OK);
-        Assert.Equal(40, await Balance(client, userIdentifier));
+        Assert.Equal(50, await Balance(client, userIdentifier));
 
         await Post(client, "bank", new { userIdentifier, referenceDate = "2026-05-05T00:00:00Z", transactionType = "Debit", minutes = 15, reason = "Saida antecipada" });
-        Assert.Equal(25, await Balance(client, userIdentifier));
+        Assert.Equal(35, await Balance(client, userIdentifier));
     }
 
     [Fact]

@@ -53,11 +53,13 @@ public sealed class WorkshopTests(ApiFixture api)
     public async Task Service_import_reports_the_row_it_rejects()
     {
         var client = await api.AdminClientAsync();
-        var csv = "codigo;nome;categoria;segmento;marca;modelo;horas\nimp-1;Troca de oleo;Mecanica;Automoveis;;;0,5\nimp-2;Alinhamento;Suspensao;Automoveis;Fiat;;1\nimp-3;Sem horas;Mecanica;Automoveis;;;";
+        var csv = "codigo;nome;categoria;segmento;marca;modelo;horas\nimp-1;Troca de oleo;Mecanica;Automoveis;;;0,5\nimp-2;Alinhamento;Suspensao;Automoveis;Fiat;;0.75\nimp-3;Sem horas;Mecanica;Automoveis;;;";
         var result = await Post(client, "/api/workshop/services/import", new { csvContent = csv }, HttpStatusCode.OK);
         Assert.Equal(2, result.GetProperty("imported").GetInt32());
         Assert.Equal(1, result.GetProperty("rejected").GetInt32());
         Assert.Equal("Linha 4: formato invalido.", Assert.Single(result.GetProperty("errors").EnumerateArray()).GetString());
+        var board = await ApiFixture.ReadJson(await client.GetAsync("/api/workshop"));
+        Assert.Equal(0.75m, board.GetProperty("services").EnumerateArray().Single(x => x.GetProperty("code").GetString() == "IMP-2").GetProperty("standardHours").GetDecimal());
     }
 
     [Fact]

@@ -26,6 +26,7 @@ public sealed class FiscalRepository : IFiscalRepository
     public async Task<FiscalIntegrationProfile?> GetProfileAsync(long id, long companyId, CancellationToken ct = default)
     {
         return await _dbContext.Set<FiscalIntegrationProfile>()
+            .Include(item => item.Company)
             .FirstOrDefaultAsync(item => item.Id == id && item.CompanyId == companyId && item.Active, ct);
     }
 

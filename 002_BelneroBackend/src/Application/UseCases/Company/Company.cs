@@ -106,7 +106,7 @@ internal static class CompanyEntityFactory
             RegisterDate = DateTimeOffset.UtcNow,
             Active = true,
             Type = document.Type,
-            Number = document.Number,
+            Number = new string(document.Number.Where(char.IsDigit).ToArray()),
             Issuer = document.Issuer,
             IssueDate = EnsureUtc(document.IssueDate),
             BirthDate = EnsureUtc(document.BirthDate),

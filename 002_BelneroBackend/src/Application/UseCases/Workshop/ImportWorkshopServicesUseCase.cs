@@ -41,5 +41,5 @@ public sealed class ImportWorkshopServicesUseCase : UseCaseBase<RequestWorkshopS
         await _unitOfWork.CommitAsync();
         return result;
     }
-    private static bool TryDecimal(string value, out decimal result) => decimal.TryParse(value, NumberStyles.Number, CultureInfo.GetCultureInfo("pt-BR"), out result) || decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out result);
+    private static bool TryDecimal(string value, out decimal result) => decimal.TryParse(value, NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign, CultureInfo.GetCultureInfo("pt-BR"), out result) || decimal.TryParse(value, NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out result);
 }

@@ -136,7 +136,7 @@ public sealed class SaveTimeEntryUseCase(
         // Bank rows are added only when the status changes into Approved, so saving an already
         // approved entry again does not book the same minutes twice. Moving to Adjusted or
         // PayrollExported adds nothing.
-        if (_previousStatus != "Approved" && request.Status == "Approved" && !(await repository.ListBankTransactionsAsync(_companyId)).Any(x => x.TimeEntryId == item.Id))
+        if (_previousStatus != "Approved" && request.Status == "Approved" && !(await repository.ListBankTransactionsAsync(_companyId)).Any(x => x.TimeEntryId == item.Id && x.Reason != null && x.Reason.EndsWith($"do registro de ponto #{item.Id}")))
         {
             await AddTimeBankFromEntry(item);
             await unityOfWork.CommitAsync();
