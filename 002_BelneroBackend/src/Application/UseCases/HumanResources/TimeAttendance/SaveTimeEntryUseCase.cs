@@ -135,8 +135,11 @@ public sealed class SaveTimeEntryUseCase(
 
         // Bank rows are added only when the status changes into Approved, so saving an already
         // approved entry again does not book the same minutes twice. Moving to Adjusted or
-        // PayrollExported adds nothing.
-        if (_previousStatus != "Approved" && request.Status == "Approved" && !(await repository.ListBankTransactionsAsync(_companyId)).Any(x => x.TimeEntryId == item.Id && x.Reason != null && x.Reason.EndsWith($"do registro de ponto #{item.Id}")))
+        // PayrollExported adds nothing. An entry approved again after Adjusted finds the rows
+        // AddTimeBankFromEntry wrote for it (their Reason ends with the entry's number) and books
+        // nothing; manual moves linked to the entry do not count.
+        if (_previousStatus != "Approved" && request.Status == "Approved"
+            && !(await repository.ListBankTransactionsAsync(_companyId)).Any(x => x.TimeEntryId == item.Id && x.Reason?.EndsWith($"do registro de ponto #{item.Id}") == true))
         {
             await AddTimeBankFromEntry(item);
             await unityOfWork.CommitAsync();
