@@ -9,6 +9,7 @@ using Belnero.Shared.Request.Document;
 using Belnero.Shared.Response.Company;
 using Belnero.Backend.Domain.Entities;
 using Belnero.Backend.Domain.Repositories.User;
+using System.Transactions;
 
 namespace Belnero.Backend.Application.UseCases.Company.Commands.Register;
 
@@ -66,6 +67,7 @@ public sealed class RegisterCompanyUseCase : UseCaseBase<RequestCompany, Respons
 
         var company = CompanyEntityFactory.Create(request);
         company.IdUserOwner ??= loggedUser.Id;
+        using var scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled);
         await _companyWriteOnlyRepository.AddAsync(company);
         await _unityOfWork.CommitAsync();
 
@@ -84,6 +86,7 @@ public sealed class RegisterCompanyUseCase : UseCaseBase<RequestCompany, Respons
         await _unityOfWork.CommitAsync();
 
         var freshCompany = await _companyReadOnlyRepository.GetByIdAsync(company.Id);
+        scope.Complete();
         return CompanyResponseMapper.Map(freshCompany ?? company);
     }
 }
