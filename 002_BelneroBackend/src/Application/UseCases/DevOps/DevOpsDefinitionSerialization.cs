@@ -265,7 +265,7 @@ internal static class DevOpsDefinitionSerialization
     /// </summary>
     private static string PipelineStatus(string status) => status.ToLowerInvariant() switch
     {
-        "success" => "success", "warning" or "succeeded-with-warnings" => "warning", "failure" or "failed"
+        "success" or "succeeded" => "success", "warning" or "succeeded-with-warnings" => "warning", "failure" or "failed"
             or "cancelled" or "timed_out" or "canceled" => "failed", "running" or "in_progress" => "running", _ => "queued"
     };
 
