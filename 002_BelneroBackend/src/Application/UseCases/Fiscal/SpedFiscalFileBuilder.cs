@@ -54,10 +54,10 @@ internal static class SpedFiscalFileBuilder
             activity));
         lines.Add(Line("0001", includedDocuments.Count > 0 ? "0" : "1"));
         lines.Add(Line("0005", profile.Company?.CorporateName ?? profile.Name, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, profile.TechnicalContactEmail));
-        foreach (var document in includedDocuments)
+        foreach (var document in includedDocuments.GroupBy(ParticipantCode).Select(group => group.First()))
         {
-            // There is one participant line per document, not per distinct party. Two invoices to
-            // the same party therefore produce duplicate 0150 codes.
+            // There is one participant line per distinct party code, taken from the first document
+            // for that party.
             lines.Add(Line("0150", ParticipantCode(document), document.PartyName, "01058", IsCpf(document.PartyDocument) ? string.Empty : OnlyDigits(document.PartyDocument), IsCpf(document.PartyDocument) ? OnlyDigits(document.PartyDocument) : string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty));
         }
 
