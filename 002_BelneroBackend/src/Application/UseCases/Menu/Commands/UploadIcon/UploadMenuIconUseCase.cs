@@ -3,6 +3,7 @@ using Belnero.Shared.Request.Menu;
 using Belnero.Shared.Response.Menu;
 using Microsoft.AspNetCore.Hosting;
 using SixLabors.ImageSharp;
+using System.Xml.Linq;
 
 namespace Belnero.Backend.Application.UseCases.Menu.Commands.UploadIcon;
 
@@ -74,6 +75,10 @@ public class UploadMenuIconUseCase : UseCaseBase<RequestUploadMenuIcon, Response
                     {
                         errors.Add((nameof(request.IconFile), "O arquivo SVG parece estar corrompido ou não é um SVG válido."));
                     }
+                    else if (ContainsActiveSvgContent(XDocument.Parse(content)))
+                    {
+                        errors.Add((nameof(request.IconFile), "O arquivo SVG contém scripts ou conteúdo ativo não permitido."));
+                    }
                 }
                 catch (Exception)
                 {
@@ -86,6 +91,17 @@ public class UploadMenuIconUseCase : UseCaseBase<RequestUploadMenuIcon, Response
         {
             throw HttpError.UnprocessableEntity(errors, "Falha na validação");
         }
+    }
+
+    private static bool ContainsActiveSvgContent(XDocument document)
+    {
+        return document.Root is not null && document.Root.DescendantsAndSelf().Any(e =>
+            e.Name.LocalName.Equals("script", StringComparison.OrdinalIgnoreCase) ||
+            e.Name.LocalName.Equals("foreignObject", StringComparison.OrdinalIgnoreCase) ||
+            e.Attributes().Any(a =>
+                a.Name.LocalName.StartsWith("on", StringComparison.OrdinalIgnoreCase) ||
+                new string(a.Value.Where(c => !char.IsWhiteSpace(c) && !char.IsControl(c)).ToArray())
+                    .Contains("javascript:", StringComparison.OrdinalIgnoreCase)));
     }
 
     protected override async Task<ResponseUploadMenuIcon> ExecuteCore(RequestUploadMenuIcon request)
