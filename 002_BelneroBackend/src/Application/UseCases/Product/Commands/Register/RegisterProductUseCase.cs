@@ -26,11 +26,11 @@ namespace Belnero.Backend.Application.UseCases.Product.Commands.Register
 
         protected override async Task<ResponseProduct> ExecuteCore(RequestProduct request)
         {
-            // Trim throws on a null Name, Description or BarCode. The validator only checks that
-            // Name is not empty.
+            // Trim throws on a null Name; a null Description or BarCode is stored empty, as the
+            // columns require a value. The validator only checks that Name is not empty.
             request.Name = request.Name.Trim();
-            request.Description = request.Description.Trim();
-            request.BarCode = request.BarCode.Trim();
+            request.Description = request.Description?.Trim() ?? string.Empty;
+            request.BarCode = request.BarCode?.Trim() ?? string.Empty;
             // An empty identifier or default date is filled in here, so the client may leave both
             // unset.
             request.ProductIdentifier = request.ProductIdentifier == Guid.Empty ? Guid.NewGuid() : request.ProductIdentifier;

@@ -6,8 +6,7 @@ using static Belnero.Shared.Exceptions.ResourceMessageException;
 namespace Belnero.Backend.Application.UseCases.Product.Commands.Register
 {
     /// <summary>
-    /// Name is the only required field. Description and BarCode are trimmed later without a null
-    /// check.
+    /// Name is the only required field. Description and BarCode may be left out.
     /// </summary>
     public class RegisterProductValidator : AbstractValidator<RequestProduct>
     {
