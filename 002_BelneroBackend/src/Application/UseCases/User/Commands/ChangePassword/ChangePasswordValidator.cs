@@ -8,6 +8,6 @@ public class ChangePasswordValidator : AbstractValidator<RequestChangePassword>
 {
     public ChangePasswordValidator()
     {
-        RuleFor(user => user.Password).SetValidator(new PasswordValidator<RequestChangePassword>()).WithMessage("{Reason} A senha deve conter no m\u00EDnimo {MinLength} caracteres.");
+        RuleFor(user => user.NewPassword).SetValidator(new PasswordValidator<RequestChangePassword>()).WithMessage("{Reason} A senha deve conter no m\u00EDnimo {MinLength} caracteres.");
     }
 }
