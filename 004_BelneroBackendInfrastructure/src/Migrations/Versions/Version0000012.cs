@@ -32,7 +32,7 @@ public sealed class Version0000012 : VersionBase
                 .WithColumn("reviewed_by_user_id").AsInt64().Nullable()
                 .WithColumn("reviewed_at").AsDateTime().Nullable()
                 .WithColumn("review_comment").AsString(1000).Nullable()
-                .WithColumn("register_date").AsDateTimeOffset().NotNullable().WithDefault(SystemMethods.CurrentUTCDateTime)
+                .WithColumn("register_date").AsDateTimeOffset().NotNullable().WithDefault(SystemMethods.CurrentDateTimeOffset)
                 .WithColumn("active").AsBoolean().NotNullable().WithDefaultValue(true);
 
             Create.ForeignKey("fk_employee_leave_company")
