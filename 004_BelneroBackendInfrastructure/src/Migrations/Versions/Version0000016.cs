@@ -105,6 +105,8 @@ public sealed class Version0000016 : VersionBase
         // table's id, and each child menu looks up its parent by name.
         Execute.Sql(
             """
+            CREATE UNIQUE INDEX IF NOT EXISTS ux_payroll_rubric_shared_code ON payroll_rubric (code) WHERE company_id IS NULL;
+
             INSERT INTO payroll_rubric
                 (company_id, code, name, rubric_type, calculation_type, is_system, is_mandatory, is_tax, affects_net_pay,
                  incides_inss, incides_irrf, incides_fgts, incides_thirteenth_salary, incides_vacation, esocial_nature_code, notes, register_date, active)
@@ -132,7 +134,7 @@ public sealed class Version0000016 : VersionBase
                      'https://www.gov.br/inss/pt-br/direitos-e-deveres/inscricao-e-contribuicao/tabela-de-contribuicao-mensal',
                      'Valores extraidos da Portaria Interministerial MPS/MF No 13, de 09/01/2026, aplicaveis a partir da competencia janeiro/2026.',
                      NOW(), true)
-                ON CONFLICT (code, country, effective_from) DO UPDATE SET active = EXCLUDED.active
+                ON CONFLICT (code, country, effective_from) DO NOTHING
                 RETURNING id
             )
             INSERT INTO payroll_legal_bracket
@@ -151,7 +153,7 @@ public sealed class Version0000016 : VersionBase
                      'https://www.gov.br/receitafederal/pt-br/assuntos/meu-imposto-de-renda/tabelas/2026',
                      'Tabela de incidencia mensal a partir de janeiro de 2026. Inclui deducao mensal por dependente e limite mensal de desconto simplificado.',
                      NOW(), true)
-                ON CONFLICT (code, country, effective_from) DO UPDATE SET active = EXCLUDED.active
+                ON CONFLICT (code, country, effective_from) DO NOTHING
                 RETURNING id
             )
             INSERT INTO payroll_legal_bracket
