@@ -11,8 +11,8 @@ public sealed class Version0000031 : VersionBase
 {
     /// <summary>
     /// The UPDATE renames an existing '/dashboard/financial' row before the child insert runs, so
-    /// the NOT EXISTS check skips that path. The existing row keeps its old parent_menu_id, because
-    /// the UPDATE does not set it. The DELETE removes the area links from CORE_PLATFORM first, so
+    /// the NOT EXISTS check skips that path. The existing row is moved under the top-level "Dashboard"
+    /// menu, because the UPDATE sets its parent_menu_id. The DELETE removes the area links from CORE_PLATFORM first, so
     /// having a core-platform subscription alone no longer shows the area dashboards. Only the
     /// top-level "Dashboard" menu and the overview stay linked to CORE_PLATFORM. One dashboard can
     /// belong to several modules; the fiscal and people dashboards each link to three module codes.
@@ -30,6 +30,7 @@ public sealed class Version0000031 : VersionBase
             UPDATE menu
             SET name = 'Painel Financeiro',
                 icon = 'bi bi-cash-coin',
+                parent_menu_id = (SELECT id FROM menu WHERE name = 'Dashboard' AND parent_menu_id IS NULL ORDER BY id LIMIT 1),
                 display_order = 2,
                 context_version = EXTRACT(EPOCH FROM NOW())::bigint,
                 active = true
