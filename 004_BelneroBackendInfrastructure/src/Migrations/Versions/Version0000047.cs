@@ -159,7 +159,7 @@ SET stages_json = jsonb_build_array(
                     'enabled', TRUE,
                     'order', 1,
                     'inputs', jsonb_build_object(
-                        'script', 'pwsh ./scripts/Publish-FrontendStatic.ps1 -Environment Production'
+                        'script', 'pwsh ./scripts/Publish-FrontendStatic.ps1 -Environment Homologation'
                     )
                 ),
                 jsonb_build_object(
