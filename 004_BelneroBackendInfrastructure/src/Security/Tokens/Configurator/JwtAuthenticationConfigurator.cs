@@ -55,17 +55,27 @@ public static class JwtAuthenticationConfigurator
                         // sent.
                         context.HandleResponse();
 
-                        // After authentication fails, the failure handler may already have written
-                        // the body; this check stops a second write.
+                        // The response may already have been started elsewhere; this check stops a
+                        // second write.
                         if (context.Response.HasStarted)
                             return;
 
                         context.Response.StatusCode = StatusCodes.Status401Unauthorized;
                         context.Response.ContentType = "application/json";
 
+                        // Only an expired lifetime sets tokenExpired to true, letting clients tell
+                        // expiry apart from other failures.
+                        var expired =
+                            context.AuthenticateFailure is SecurityTokenExpiredException;
+
                         await context.Response.WriteAsJsonAsync(
                             JwtErrorResponse.Unauthorized(
-                                "Token inválido ou ausente."));
+                                expired
+                                    ? "Token expirado."
+                                    : context.AuthenticateFailure != null
+                                        ? "Falha na autenticação do token."
+                                        : "Token inválido ou ausente.",
+                                expired));
                     },
 
                     OnForbidden = async context =>
@@ -84,32 +94,12 @@ public static class JwtAuthenticationConfigurator
                                 "Usuário sem permissão para acessar este recurso."));
                     },
 
-                    OnAuthenticationFailed = async context =>
+                    OnAuthenticationFailed = context =>
                     {
-                        // Marks the result as no authentication so the request continues and the
-                        // challenge path runs afterward.
-                        context.NoResult();
-
-                        if (context.Response.HasStarted)
-                            return;
-
-                        context.Response.StatusCode =
-                            StatusCodes.Status401Unauthorized;
-
-                        context.Response.ContentType =
-                            "application/json";
-
-                        // Only an expired lifetime sets tokenExpired to true, letting clients tell
-                        // expiry apart from other failures.
-                        var expired =
-                            context.Exception is SecurityTokenExpiredException;
-
-                        await context.Response.WriteAsJsonAsync(
-                            JwtErrorResponse.Unauthorized(
-                                expired
-                                    ? "Token expirado."
-                                    : "Falha na autenticação do token.",
-                                expired));
+                        // Leaves the result as a failure carrying the exception, so the request
+                        // continues and the challenge path writes the body only when authorization
+                        // is required.
+                        return Task.CompletedTask;
                     }
                 };
             });
