@@ -168,11 +168,14 @@ public sealed class MapFromGenerator : IIncrementalGenerator
         builder.AppendLine();
         builder.AppendLine("namespace Belnero.Backend.GeneratedMappings");
         builder.AppendLine("{");
-        builder.AppendLine("    public static class " + extensionClassName);
+        var isStructTarget = mapping.Target.TypeKind == TypeKind.Struct;
+        var classAccessibility = IsEffectivelyPublic(mapping.Source) && IsEffectivelyPublic(mapping.Target) ? "public" : "internal";
+        builder.AppendLine("    " + classAccessibility + " static class " + extensionClassName);
         builder.AppendLine("    {");
-        builder.AppendLine("        public static void " + methodName + "(this " + targetTypeName + " target, " + sourceTypeName + " source)");
+        builder.AppendLine("        public static void " + methodName + "(this " + (isStructTarget ? "ref " : "") + targetTypeName + " target, " + sourceTypeName + " source)");
         builder.AppendLine("        {");
-        builder.AppendLine("            if (target is null) throw new global::System.ArgumentNullException(nameof(target));");
+        if (!isStructTarget)
+            builder.AppendLine("            if (target is null) throw new global::System.ArgumentNullException(nameof(target));");
         builder.AppendLine("            if (source is null) throw new global::System.ArgumentNullException(nameof(source));");
 
         foreach (var targetProperty in GetAllProperties(mapping.Target))
@@ -205,7 +208,8 @@ public sealed class MapFromGenerator : IIncrementalGenerator
                 && sourceElement is INamedTypeSymbol sourceItemType)
             {
                 var nestedCollectionMapping = FindMapping(allMappings, sourceItemType, targetItemType);
-                if (nestedCollectionMapping is not null && CanCreate(targetItemType, compilation))
+                if (nestedCollectionMapping is not null && CanCreate(targetItemType, compilation)
+                    && CanAssignMappedList(targetProperty.Type, targetItemType, compilation))
                 {
                     EmitCollectionMapping(builder, targetProperty, sourceProperty, targetItemType, nestedCollectionMapping);
                     continue;
@@ -294,7 +298,7 @@ public sealed class MapFromGenerator : IIncrementalGenerator
         builder.AppendLine("                    mappedItem." + nestedMapping.ApplyMethodName + "(item);");
         builder.AppendLine("                    " + localName + ".Add(mappedItem);");
         builder.AppendLine("                }");
-        builder.AppendLine("                target." + targetProperty.Name + " = " + localName + ";");
+        builder.AppendLine("                target." + targetProperty.Name + " = " + (targetProperty.Type is IArrayTypeSymbol ? localName + ".ToArray()" : localName) + ";");
         builder.AppendLine("            }");
     }
 
@@ -335,6 +339,29 @@ public sealed class MapFromGenerator : IIncrementalGenerator
 
     private static bool CanAssign(IPropertySymbol property) =>
         property.SetMethod is { DeclaredAccessibility: Accessibility.Public, IsInitOnly: false };
+
+    private static bool CanAssignMappedList(ITypeSymbol targetType, INamedTypeSymbol elementType, CSharpCompilation compilation)
+    {
+        if (targetType is IArrayTypeSymbol array)
+            return array.Rank == 1;
+
+        var listType = compilation.GetTypeByMetadataName("System.Collections.Generic.List`1")?.Construct(elementType);
+        return listType is not null && compilation.ClassifyConversion(listType, targetType).IsImplicit;
+    }
+
+    private static bool IsEffectivelyPublic(INamedTypeSymbol type)
+    {
+        for (var current = type; current is not null; current = current.ContainingType)
+        {
+            if (current.DeclaredAccessibility != Accessibility.Public
+                || !current.TypeArguments.OfType<INamedTypeSymbol>().All(IsEffectivelyPublic))
+            {
+                return false;
+            }
+        }
+
+        return true;
+    }
 
     private static bool IsNullableReferenceToNonNullableReference(ITypeSymbol source, ITypeSymbol target) =>
         source.IsReferenceType
