@@ -78,6 +78,7 @@ public sealed class AdminTests(ApiFixture api)
         var identifier = product.GetProperty("productIdentifier").GetString();
         var list = await Send(client, HttpMethod.Get, "/Product/list?pageSize=2000", null, HttpStatusCode.OK);
         Assert.Contains(list.EnumerateArray(), item => item.GetProperty("productIdentifier").GetString() == identifier);
+        await Send(client, HttpMethod.Post, "/Product/register", new { name = "Vela", description = (string?)null, barCode = (string?)null }, HttpStatusCode.Created);
     }
 
     [Fact]
@@ -103,6 +104,9 @@ public sealed class AdminTests(ApiFixture api)
         var id = Id(await Send(client, HttpMethod.Post, "/api/Admin/company/create", new { corporateName = "Oficina Alfa LTDA", tradeName = "Oficina Alfa", document = new { type = "CNPJ", number = "45.997.418/0001-53" } }, HttpStatusCode.Created));
         var duplicate = await Send(client, HttpMethod.Post, "/api/Admin/company/create", new { corporateName = "Oficina Alfa Filial", tradeName = "Alfa Filial", document = new { type = "CNPJ", number = "45.997.418/0001-53" } }, HttpStatusCode.UnprocessableEntity);
         Assert.Equal("Ja existe uma empresa com esse documento.", duplicate.GetProperty("errors")[0].GetProperty("message").GetString());
+        var retried = new { corporateName = "Delta LTDA", tradeName = "Delta", document = new { type = "CNPJ", number = "11.444.777/0001-61" }, owner = new { jobId = 999999 } };
+        await client.PostAsync("/api/Admin/company/create", ApiFixture.Json(retried));
+        await Send(client, HttpMethod.Post, "/api/Admin/company/create", retried with { owner = new { jobId = 1 } }, HttpStatusCode.Created);
         await Send(client, HttpMethod.Put, "/api/Admin/company/update", new { id, corporateName = "Oficina Alfa LTDA", tradeName = "Alfa Motors" }, HttpStatusCode.OK);
         Assert.Equal("Alfa Motors", (await Send(client, HttpMethod.Get, $"/api/Admin/company/get?companyId={id}", null, HttpStatusCode.OK)).GetProperty("tradeName").GetString());
         Assert.Contains((await Send(client, HttpMethod.Get, "/api/Admin/company/list?pageSize=2000", null, HttpStatusCode.OK)).EnumerateArray(), company => Id(company) == id);

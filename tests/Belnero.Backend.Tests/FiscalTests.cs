@@ -126,5 +126,11 @@ public sealed class FiscalTests(ApiFixture api)
         Assert.Contains(lines, x => x.StartsWith("|C100|1|0|P98765432000110|55|00|1|123|35230212345678000190550010000004561000004567|"));
         Assert.Equal(2, lines.Count(x => x.StartsWith("|C170|")));
         Assert.Contains("|E110|18|", string.Join("\n", lines));
+
+        await Import(client, profileId, NfeXml("35230312345678000190550010000001231000001231", "2023-03-10"), "mar1.xml", HttpStatusCode.Created);
+        await Import(client, profileId, NfeXml("35230312345678000190550010000001241000001242", "2023-03-20"), "mar2.xml", HttpStatusCode.Created);
+        var march = await Post(client, "/api/fiscal/sped-fiscal/batches", ApiFixture.Json(new { fiscalIntegrationProfileId = profileId, periodStart = "2023-03-01", periodEnd = "2023-03-31" }), HttpStatusCode.Created);
+        var marchLines = (await client.GetStringAsync($"/api/fiscal/sped-fiscal/batches/{march.GetProperty("id").GetInt64()}/download")).Split("\r\n");
+        Assert.Single(marchLines, x => x.StartsWith("|0150|"));
     }
 }

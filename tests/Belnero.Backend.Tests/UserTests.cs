@@ -41,6 +41,10 @@ public sealed class UserTests(ApiFixture api)
         Assert.Contains(ok.GetProperty("roles").EnumerateArray(), role => role.GetProperty("name").GetString() == "Administrator");
 
         await Send(api.Anonymous(), HttpMethod.Post, "/api/Login", new { email = ApiFixture.AdminEmail, password = "Errada@12345" }, HttpStatusCode.Unauthorized);
+
+        var stale = api.Anonymous();
+        stale.DefaultRequestHeaders.Authorization = new("Bearer", "expirado.ou.invalido");
+        await Send(stale, HttpMethod.Post, "/api/Login", new { email = ApiFixture.AdminEmail, password = ApiFixture.AdminPassword }, HttpStatusCode.OK);
     }
 
     [Fact]
@@ -79,6 +83,7 @@ public sealed class UserTests(ApiFixture api)
         Assert.Equal(2, switched.GetProperty("companies").GetArrayLength());
 
         await Send(client, HttpMethod.Put, "/api/User/change-password", new { password = "Errada@12345", newPassword = "Bruno@67890" }, HttpStatusCode.UnprocessableEntity);
+        await Send(client, HttpMethod.Put, "/api/User/change-password", new { password = "Bruno@12345", newPassword = "abc" }, HttpStatusCode.UnprocessableEntity);
         await Send(client, HttpMethod.Put, "/api/User/change-password", new { password = "Bruno@12345", newPassword = "Bruno@67890" }, HttpStatusCode.OK);
         await Send(api.Anonymous(), HttpMethod.Post, "/api/Login", new { email, password = "Bruno@12345" }, HttpStatusCode.Unauthorized);
         await api.LoginAsync(email, "Bruno@67890");
