@@ -1,7 +1,7 @@
 namespace Belnero.Backend.Domain.Entities;
 
 /// <summary>
-/// Grants one menu to a role; User.Menus and User.MenuId read these grants.
+/// Grants one menu to a role; User.Menus and User.GrantedMenus read these grants.
 /// </summary>
 public class RoleMenuPermission
 {

@@ -87,7 +87,7 @@ public class User : BaseEntity
             Order = root.Order,
             ParentMenuId = root.ParentMenuId,
             Children = root.Children
-                .Where(ch => ch.Active && (MenuId ?? new List<Menu>()).Any(am => am.Id == ch.Id))
+                .Where(ch => ch.Active && (GrantedMenus ?? new List<Menu>()).Any(am => am.Id == ch.Id))
                 .Where(ch => IsMenuLicensed(ch.Id))
                 .DistinctBy(ch => ch.Id)
                 .OrderBy(ch => ch.Order).ThenBy(ch => ch.Name)
@@ -99,7 +99,7 @@ public class User : BaseEntity
     /// is the allow-list that Menus applies to children.
     /// </summary>
     [System.ComponentModel.DataAnnotations.Schema.NotMapped]
-    public List<Menu> MenuId => Roles?
+    public List<Menu> GrantedMenus => Roles?
         .SelectMany(role => role.RoleMenuPermissions)
         .Select(permission => permission.Menu)
         .Where(menu => menu.Active)
