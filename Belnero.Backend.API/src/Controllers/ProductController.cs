@@ -21,16 +21,16 @@ public sealed class ProductController : ControllerBase
     /// <summary>
     /// Lists products
     /// </summary>
-    /// <param name="product">Use case</param>
+    /// <param name="listProducts">Use case</param>
     /// <param name="pageParams">Page parameters</param>
     /// <returns>Products</returns>
     [HttpGet("list")]
     [ProducesResponseType(typeof(IReadOnlyList<ResponseProduct>), StatusCodes.Status200OK)]
-    public async Task<IActionResult> List([FromServices] IListProductsUseCase product, [FromQuery] PageParams pageParams)
+    public async Task<IActionResult> List([FromServices] IListProductsUseCase listProducts, [FromQuery] PageParams pageParams)
     {
         // The route has no api/ prefix, unlike the other controllers, so the path is
         // /Product/list. Paging is read from the query string.
-        IList<ResponseProduct> response = await product.Execute(pageParams);
+        IList<ResponseProduct> response = await listProducts.Execute(pageParams);
 
         return Ok(response);
     }

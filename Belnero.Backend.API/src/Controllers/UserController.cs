@@ -27,9 +27,9 @@ public class UserController : ControllerBase
 {
     [HttpGet("profile")]
     [ProducesResponseType(typeof(ResponseUserProfile), 200)]
-    public async Task<IActionResult> Profile([FromServices] IUserProfileUseCase register)
+    public async Task<IActionResult> Profile([FromServices] IUserProfileUseCase userProfile)
     {
-        var response = await register.Execute();
+        var response = await userProfile.Execute();
         return Ok(response);
     }
 
@@ -53,17 +53,17 @@ public class UserController : ControllerBase
     /// </summary>
     [HttpPut("update")]
     [ProducesResponseType(typeof(ResponseUser), 201)]
-    public async Task<IActionResult> Update([FromBody] RequestUser request, [FromServices] IUpdateUserUseCase register)
+    public async Task<IActionResult> Update([FromBody] RequestUser request, [FromServices] IUpdateUserUseCase updateUser)
     {
-        var response = await register.Execute(request);
+        var response = await updateUser.Execute(request);
         return Ok(response);
     }
 
     [HttpPut("change-password")]
     [ProducesResponseType(typeof(ResponseUser), 201)]
-    public async Task<IActionResult> ChangePassword([FromBody] RequestChangePassword request, [FromServices] IChangePasswordUseCase register)
+    public async Task<IActionResult> ChangePassword([FromBody] RequestChangePassword request, [FromServices] IChangePasswordUseCase changePassword)
     {
-        var response = await register.Execute(request);
+        var response = await changePassword.Execute(request);
         return Ok(response);
     }
 
