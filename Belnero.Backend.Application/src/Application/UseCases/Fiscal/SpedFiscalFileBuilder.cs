@@ -31,7 +31,7 @@ internal static class SpedFiscalFileBuilder
         var start = request.PeriodStart.Date;
         var end = request.PeriodEnd.Date;
         var layout = Normalize(request.LayoutVersion, options.LayoutVersion);
-        var sped = Normalize(options.Profile, "B").ToUpperInvariant();
+        var spedProfile = Normalize(options.Profile, "B").ToUpperInvariant();
         var activity = Normalize(options.ActivityIndicator, "1");
         var cleanTaxId = OnlyDigits(profile.IssuerTaxId);
 
@@ -50,7 +50,7 @@ internal static class SpedFiscalFileBuilder
             profile.MunicipalityCode,
             profile.MunicipalRegistration,
             string.Empty,
-            sped,
+            spedProfile,
             activity));
         lines.Add(Line("0001", includedDocuments.Count > 0 ? "0" : "1"));
         lines.Add(Line("0005", profile.Company?.CorporateName ?? profile.Name, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, profile.TechnicalContactEmail));
