@@ -262,14 +262,14 @@ public sealed class AutomationRunner : IAutomationRunner
     {
         if (!endpoint.StartsWith("unix://", StringComparison.OrdinalIgnoreCase))
             return new HttpClient { BaseAddress = Uri.TryCreate(endpoint.TrimEnd('/') + "/", UriKind.Absolute, out var uri) ? uri : null };
-        var socket = new UnixDomainSocketEndPoint(endpoint["unix://".Length..]);
+        var socketEndPoint = new UnixDomainSocketEndPoint(endpoint["unix://".Length..]);
         var handler = new SocketsHttpHandler
         {
             ConnectCallback = async (_, ct) =>
             {
-                var s = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
-                await s.ConnectAsync(socket, ct);
-                return new NetworkStream(s, ownsSocket: true);
+                var socket = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
+                await socket.ConnectAsync(socketEndPoint, ct);
+                return new NetworkStream(socket, ownsSocket: true);
             }
         };
         return new HttpClient(handler) { BaseAddress = new Uri("http://localhost/") };
