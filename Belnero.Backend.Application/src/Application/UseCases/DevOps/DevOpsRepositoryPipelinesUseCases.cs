@@ -256,19 +256,19 @@ public sealed class DispatchRepositoryPipelineUseCase(
         // stored variables and no default reference are added.
         if (pipeline is null || !pipeline.Enabled) return command.Request;
 
-        var fixedVariables = DevOpsDefinitionSerialization.ResolveVariables(pipeline.VariablesJson, variableProtector, false);
+        var variables = DevOpsDefinitionSerialization.ResolveVariables(pipeline.VariablesJson, variableProtector, false);
         var nonOverrideNames = DevOpsDefinitionSerialization.NonOverrideVariableNames(pipeline.VariablesJson);
         // User inputs override stored variables except those marked non-override. Example: stored
         // {region: eu, tier: gold} with tier non-override, inputs {region: us, tier: free} give
         // {region: us, tier: gold}.
         foreach (var input in command.Request.Inputs)
-            if (!nonOverrideNames.Contains(input.Key)) fixedVariables[input.Key] = input.Value;
+            if (!nonOverrideNames.Contains(input.Key)) variables[input.Key] = input.Value;
         return new RequestDispatchDevOpsPipeline
         {
             WorkflowFileName = command.Request.WorkflowFileName,
             Reference = string.IsNullOrWhiteSpace(command.Request.Reference) ? pipeline.DefaultReference : command.Request.Reference,
             DeploymentAgentId = command.Request.DeploymentAgentId,
-            Inputs = fixedVariables,
+            Inputs = variables,
         };
     }
 
