@@ -37,7 +37,6 @@ using Belnero.Backend.Application.UseCases.Menu.Commands.Update;
 using Belnero.Backend.Application.UseCases.Menu.Commands.UploadIcon;
 using Belnero.Backend.Application.UseCases.Menu.Queries.GetById;
 using Belnero.Backend.Application.UseCases.Menu.Queries.List;
-using Belnero.Backend.Application.UseCases.Role.Queries.ListProducts;
 using Belnero.Backend.Application.UseCases.Role.Queries.ListRoles;
 using Belnero.Backend.Application.UseCases.User.Commands.ChangePassword;
 using Belnero.Backend.Application.UseCases.User.Commands.CurrentCompany;

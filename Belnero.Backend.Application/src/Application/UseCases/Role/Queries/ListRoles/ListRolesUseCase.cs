@@ -1,11 +1,10 @@
-using Belnero.Backend.Application.UseCases.Role.Queries.ListRoles;
 using Belnero.Backend.Domain.Repositories.Role;
 using Belnero.Backend.GeneratedMappings;
 using Belnero.Backend.Domain.Services.LoggedUser;
 using Belnero.Shared.Request.Shared;
 using Belnero.Shared.Response.Role;
 
-namespace Belnero.Backend.Application.UseCases.Role.Queries.ListProducts
+namespace Belnero.Backend.Application.UseCases.Role.Queries.ListRoles
 {
     /// <summary>
     /// Lists roles one page at a time. Callers without the Administrator role never see the
