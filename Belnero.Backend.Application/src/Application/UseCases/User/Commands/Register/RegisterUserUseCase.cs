@@ -25,7 +25,7 @@ public class RegisterUserUseCase : UseCaseBase<RequestUser, ResponseUser>, IRegi
     private readonly IUserContextService _userContextService;
     private readonly IUserUpdateOnlyRepository _userUpdateOnlyRepository;
 
-    private Domain.Entities.User _userToUpdate = new Domain.Entities.User();
+    private Domain.Entities.User _newUser = new Domain.Entities.User();
 
     public RegisterUserUseCase(IUserWriteOnlyRepository userWriteOnlyRepository,
         IUserReadOnlyRepository userReadOnlyRepository,
@@ -55,18 +55,18 @@ public class RegisterUserUseCase : UseCaseBase<RequestUser, ResponseUser>, IRegi
 
     protected override async Task<ResponseUser> ExecuteCore(RequestUser request)
     {
-        _userToUpdate.ApplyFromRequestUser(request);
-        _userToUpdate.Password = _passwordEncripter.EncryptSHA512(request.Password);
-        _userToUpdate.UserIdentifier = Guid.NewGuid();
-        _userToUpdate.RegisterDate = DateTime.UtcNow;
-        _userToUpdate.IdStatus = request.StatusId > 0 ? request.StatusId : ActiveStatusId;
+        _newUser.ApplyFromRequestUser(request);
+        _newUser.Password = _passwordEncripter.EncryptSHA512(request.Password);
+        _newUser.UserIdentifier = Guid.NewGuid();
+        _newUser.RegisterDate = DateTime.UtcNow;
+        _newUser.IdStatus = request.StatusId > 0 ? request.StatusId : ActiveStatusId;
 
-        await _userWriteOnlyRepository.AddAsync(_userToUpdate);
+        await _userWriteOnlyRepository.AddAsync(_newUser);
 
         await _unityOfWork.CommitAsync();
 
         var responseUser = new ResponseUser();
-        responseUser.ApplyToUser(_userToUpdate);
+        responseUser.ApplyToUser(_newUser);
         
         var responseUserAndCompany = await _userContextService.GetUserContextAsync(responseUser);
 
