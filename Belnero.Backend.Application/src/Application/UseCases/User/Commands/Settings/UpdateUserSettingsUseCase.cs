@@ -29,8 +29,8 @@ public sealed class UpdateUserSettingsUseCase : UseCaseBase<RequestUserSettings,
     protected override async Task ValidateBusinessRules(RequestUserSettings request)
     {
         var validationErrors = new List<(string, string)>();
-        var getUser = await _loggedUser.User();
-        _userToUpdate = (await _userReadOnlyRepository.GetUserForUpdateByIdentifierAsync(getUser.UserIdentifier))!;
+        var loggedUser = await _loggedUser.User();
+        _userToUpdate = (await _userReadOnlyRepository.GetUserForUpdateByIdentifierAsync(loggedUser.UserIdentifier))!;
 
         if (_userToUpdate == null)
             validationErrors.Add(("User", "Usuario logado nao encontrado."));

@@ -39,8 +39,7 @@ public class UpdateUserUseCase : UseCaseBase<RequestUser, ResponseUpdateUser>, I
     {
         var user = await _loggedUser.User();
         var validationErrors = new List<(string fieldName, string errorMessage)>();
-        var getUser = await _userReadOnlyRepository.GetUserByEmailAsync(user.Email);
-        _userToUpdate = getUser!;
+        _userToUpdate = (await _userReadOnlyRepository.GetUserByEmailAsync(user.Email))!;
 
         if (await _userReadOnlyRepository.ExistUserByEmailAsync(request.Email) && _userToUpdate.Email != request.Email)
             validationErrors.Add(("Email", "Já existe um usuário com esse e-mail."));
