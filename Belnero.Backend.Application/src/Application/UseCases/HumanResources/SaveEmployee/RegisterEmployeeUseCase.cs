@@ -22,6 +22,7 @@ public sealed class RegisterEmployeeUseCase(
     IUnityOfWork unityOfWork) : UseCaseBase<RequestEmployee, ResponseEmployee>, IRegisterEmployeeUseCase
 {
     private const long ActiveStatusId = 1;
+    private const long DefaultJobId = 1;
     private long _companyId;
 
     protected override async Task ValidateBusinessRules(RequestEmployee request)
@@ -38,7 +39,7 @@ public sealed class RegisterEmployeeUseCase(
             UserIdentifier = Guid.NewGuid(),
             CurrentCompanyId = _companyId,
             IdStatus = ActiveStatusId,
-            UserCompanies = [new UserCompanyJob { CompanyId = _companyId, JobId = request.JobId ?? 1 }]
+            UserCompanies = [new UserCompanyJob { CompanyId = _companyId, JobId = request.JobId ?? DefaultJobId }]
         };
         EmployeeRequestApplier.Apply(user, request, _companyId);
         await userWriteOnlyRepository.AddAsync(user);

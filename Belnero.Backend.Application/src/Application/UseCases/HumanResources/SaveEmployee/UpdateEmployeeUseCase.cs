@@ -17,6 +17,7 @@ public sealed class UpdateEmployeeUseCase(
     IJobReadOnlyRepository jobRepository,
     IUnityOfWork unityOfWork) : UseCaseBase<RequestEmployee, ResponseEmployee>, IUpdateEmployeeUseCase
 {
+    private const long DefaultJobId = 1;
     private long _companyId;
     private Domain.Entities.User _user = null!;
 
@@ -32,7 +33,7 @@ public sealed class UpdateEmployeeUseCase(
     protected override async Task<ResponseEmployee> ExecuteCore(RequestEmployee request)
     {
         EmployeeRequestApplier.Apply(_user, request, _companyId);
-        await userUpdateOnlyRepository.ReplaceCompanyJobAsync(_user.Id, _companyId, request.JobId ?? 1);
+        await userUpdateOnlyRepository.ReplaceCompanyJobAsync(_user.Id, _companyId, request.JobId ?? DefaultJobId);
         await unityOfWork.CommitAsync();
         return _user.MapToResponseEmployee();
     }

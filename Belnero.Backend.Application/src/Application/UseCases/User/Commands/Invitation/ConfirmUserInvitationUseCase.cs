@@ -14,6 +14,7 @@ namespace Belnero.Backend.Application.UseCases.User.Commands.Invitation;
 
 public sealed class ConfirmUserInvitationUseCase : UseCaseBase<RequestConfirmUserInvitation, ResponseUserInvitation>, IConfirmUserInvitationUseCase
 {
+    private const long ActiveStatusId = 1;
     private readonly IUserReadOnlyRepository _userReadOnlyRepository;
     private readonly IPasswordEncripter _passwordEncripter;
     private readonly IUnityOfWork _unityOfWork;
@@ -70,7 +71,7 @@ public sealed class ConfirmUserInvitationUseCase : UseCaseBase<RequestConfirmUse
         var user = _user!;
         user.Password = _passwordEncripter.EncryptSHA512(request.Password);
         user.Active = true;
-        user.IdStatus = 1;
+        user.IdStatus = ActiveStatusId;
         user.InvitationAcceptedAt = DateTimeOffset.UtcNow;
         user.InvitationTokenHash = null;
         user.InvitationExpiresAt = null;
