@@ -38,7 +38,7 @@ public sealed class SendOnboardingInviteUseCase(
     {
         var token = Convert.ToHexStringLower(RandomNumberGenerator.GetBytes(32));
         _plan.User.InvitationTokenHash = RegisterAdminUseCase.HashToken(token);
-        _plan.User.InvitationExpiresAt = DateTimeOffset.UtcNow.AddDays(7);
+        _plan.User.InvitationExpiresAt = DateTimeOffset.UtcNow.AddDays(RegisterAdminUseCase.InvitationDays);
         await emailSender.SendUserInvitationAsync(_plan.User.Email, _plan.User.Name,
             $"{configuration["Settings:FrontendBaseUrl"]}/convite?token={token}");
         _plan.InvitationSentAt = DateTime.UtcNow;

@@ -24,7 +24,7 @@ public sealed class RegisterAdminUseCase(
 {
     private const long PendingStatusId = 3;
     private const long DefaultJobId = 1;
-    private const int InvitationDays = 7;
+    internal const int InvitationDays = 7;
 
     public static string HashToken(string token) =>
         Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(token)));
