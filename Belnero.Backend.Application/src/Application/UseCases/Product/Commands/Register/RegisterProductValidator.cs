@@ -12,7 +12,7 @@ namespace Belnero.Backend.Application.UseCases.Product.Commands.Register
     {
         public RegisterProductValidator()
         {
-            RuleFor(user => user.Name)
+            RuleFor(product => product.Name)
                .NotEmpty()
                .WithMessage(NAME_EMPTY);
         }
