@@ -157,13 +157,11 @@ public class UserContextCache : IUserContextCache
         // Set members come back in no fixed order, so pages can overlap or skip ids between calls.
         // With page 2 and pageSize 10, ids 11–20 of that read are returned. A page below 1 gives a
         // negative skip, which Skip treats as 0.
-        var ids = members
+        return members
             .Select(m => (long)m)
             .Skip((page - 1) * pageSize)
             .Take(pageSize)
             .ToList();
-
-        return ids;
     }
 
     // =========================

@@ -45,13 +45,11 @@ namespace Belnero.Backend.Infrastructure.DataAcess.Repositories
 
             // Ordering by Id keeps pages deterministic; e.g. page 3 with size 50 skips 100 rows
             // and returns rows 101 to 150.
-            var products = await query
+            return await query
                 .OrderBy(p => p.Id)
                 .Skip((page - 1) * size)
                 .Take(size)
                 .ToListAsync(ct);
-
-            return products;
         }
 
         /// <summary>

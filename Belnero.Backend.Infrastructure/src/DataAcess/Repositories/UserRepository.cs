@@ -143,20 +143,16 @@ public async Task<User> GetUserByEmailAsync(string email)
 
 public async Task<User> GetContextVersionAsync(Guid id)
 {
-    var context = await _dbContext.Set<User>()
+    return await _dbContext.Set<User>()
         .AsNoTracking()
         .Where(t => t.UserIdentifier == id)
         .Select(x => new User { Id = x.Id, ContextVersion = x.ContextVersion })
         .FirstOrDefaultAsync() ?? new User { Id = 0, ContextVersion = 0 };
-
-    return context;
 }
 
     public async Task<ResponseUser> BuildUserContextAsync(Guid id)
     {
-        var db = _dbContext.Set<User>();
-
-        var fullUser = await db
+        var fullUser = await _dbContext.Set<User>()
             .AsNoTracking()
             .Include(u => u.Address)
             .Include(u => u.Document)
