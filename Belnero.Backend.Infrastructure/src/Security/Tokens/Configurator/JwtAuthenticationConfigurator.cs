@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
+using System.Security.Claims;
 using System.Text;
 
 namespace Belnero.Backend.Infrastructure.Security.Tokens.Configurator;
@@ -42,8 +43,7 @@ public static class JwtAuthenticationConfigurator
 
                         ClockSkew = TimeSpan.Zero,
 
-                        RoleClaimType =
-                          "http://schemas.microsoft.com/ws/2008/06/identity/claims/role",
+                        RoleClaimType = ClaimTypes.Role,
                         NameClaimType = "sub"
                     };
 
@@ -123,7 +123,7 @@ public static class JwtErrorResponse
         return new
         {
             title = "Unauthorized",
-            status = 401,
+            status = StatusCodes.Status401Unauthorized,
             errors = new object[]
             {
                 new
@@ -142,7 +142,7 @@ public static class JwtErrorResponse
         return new
         {
             title = "Forbidden",
-            status = 403,
+            status = StatusCodes.Status403Forbidden,
             errors = new object[]
             {
                 new
