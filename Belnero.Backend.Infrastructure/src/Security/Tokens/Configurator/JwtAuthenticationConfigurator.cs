@@ -51,8 +51,10 @@ public static class JwtAuthenticationConfigurator
                 {
                     OnChallenge = async context =>
                     {
-                        // Suppresses the default challenge response so only the JSON body below is
-                        // sent.
+                        // A failed token writes nothing where it fails; only this challenge, which
+                        // runs where authorization is required, writes the 401 body, so anonymous
+                        // endpoints still run. HandleResponse suppresses the default challenge
+                        // response so only the JSON body below is sent.
                         context.HandleResponse();
 
                         // The response may already have been started elsewhere; this check stops a
@@ -92,14 +94,6 @@ public static class JwtAuthenticationConfigurator
                         await context.Response.WriteAsJsonAsync(
                             JwtErrorResponse.Forbidden(
                                 "Usuário sem permissão para acessar este recurso."));
-                    },
-
-                    OnAuthenticationFailed = context =>
-                    {
-                        // Leaves the result as a failure carrying the exception, so the request
-                        // continues and the challenge path writes the body only when authorization
-                        // is required.
-                        return Task.CompletedTask;
                     }
                 };
             });
