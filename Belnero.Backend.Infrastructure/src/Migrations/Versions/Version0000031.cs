@@ -11,8 +11,8 @@ public sealed class Version0000031 : VersionBase
 {
     /// <summary>
     /// The UPDATE renames an existing '/dashboard/financial' row before the child insert runs, so
-    /// the NOT EXISTS check skips that path. The existing row is moved under the top-level "Dashboard"
-    /// menu, because the UPDATE sets its parent_menu_id. The DELETE removes the area links from CORE_PLATFORM first, so
+    /// the NOT EXISTS check skips that path. The UPDATE also sets its parent_menu_id, moving it under
+    /// the top-level "Dashboard" menu. The DELETE removes the area links from CORE_PLATFORM first, so
     /// having a core-platform subscription alone no longer shows the area dashboards. Only the
     /// top-level "Dashboard" menu and the overview stay linked to CORE_PLATFORM. One dashboard can
     /// belong to several modules; the fiscal and people dashboards each link to three module codes.
