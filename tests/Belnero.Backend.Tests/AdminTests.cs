@@ -49,6 +49,12 @@ public sealed class AdminTests(ApiFixture api)
         var menu = await Send(client, HttpMethod.Get, $"/api/Menu/{id}", null, HttpStatusCode.OK);
         Assert.Equal(("Relatorios gerais", 91), (menu.GetProperty("name").GetString(), menu.GetProperty("order").GetInt32()));
 
+        var email = $"user.{Guid.NewGuid():N}@mail.example";
+        await Send(api.Anonymous(), HttpMethod.Post, "/api/User/register", new { name = "Eva Usuaria", email, password = "Eva@123456", confirmPassword = "Eva@123456" }, HttpStatusCode.Created);
+        var user = await api.LoginAsync(email, "Eva@123456");
+        await Send(user, HttpMethod.Post, "/api/Menu", new { name = "Outro", order = 92 }, HttpStatusCode.Forbidden);
+        await Send(user, HttpMethod.Delete, $"/api/Menu/{id}", null, HttpStatusCode.Forbidden);
+
         await Send(client, HttpMethod.Delete, $"/api/Menu/{id}", null, HttpStatusCode.NoContent);
         await Send(client, HttpMethod.Get, $"/api/Menu/{id}", null, HttpStatusCode.NotFound);
     }

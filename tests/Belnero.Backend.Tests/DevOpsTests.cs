@@ -239,6 +239,20 @@ public sealed class DevOpsTests(ApiFixture api)
 
         var access = await Send(client, Put, "/api/devops/access", new { repositoryId, userId, accessProfile = "Contributor", canView = true, canContribute = true });
         Assert.Equal(("belnero/belnero-erp-demo", email), (Text(access, "repositoryName"), Text(access, "userEmail")));
+
+        await Send(api.Anonymous(), Post, "/api/User/confirm-invitation", new { token = await UserTests.InvitationTokenAsync(email), password = "Bruno@12345", confirmPassword = "Bruno@12345" });
+        await Send(client, Put, "/api/devops/access", new { repositoryId, userId, accessProfile = "Custom", canView = true, canViewPipelines = true, canRunPipeline = true });
+        var developer = await api.LoginAsync(email, "Bruno@12345");
+        var workflow = $"{Unique("deploy")}.yml";
+        await SaveFileAsync(client, repo, $".forgejo/workflows/{workflow}", "on: workflow_dispatch", "Adiciona deploy");
+        var dispatch = new { workflowFileName = workflow, reference = "master", inputs = new { environment = "development" } };
+        await Send(developer, Post, $"{repo}/pipelines/dispatch", dispatch);
+        await Send(client, Post, $"{repo}/pipeline-definitions", new
+        {
+            name = workflow, workflowFileName = workflow, defaultReference = "master", enabled = true,
+            variables = new[] { new { name = "environment", value = "production", scope = "Pipeline", isSecret = false, allowOverride = false } }
+        });
+        await Send(developer, Post, $"{repo}/pipelines/dispatch", dispatch, HttpStatusCode.Forbidden);
         Assert.Contains((await Send(client, Get, "/api/devops/access")).GetProperty("assignments").EnumerateArray(), item => item.GetProperty("userId").GetInt64() == userId);
 
         await Send(client, Delete, $"/api/devops/access/{repositoryId}/{userId}");

@@ -106,7 +106,7 @@ public sealed class UserTests(ApiFixture api)
         await Send(api.Anonymous(), HttpMethod.Get, $"/api/User/invitation?token={token}", null, HttpStatusCode.UnprocessableEntity);
     }
 
-    private static async Task<string> InvitationTokenAsync(string email)
+    internal static async Task<string> InvitationTokenAsync(string email)
     {
         for (var attempt = 0; attempt < 20; attempt++)
         {

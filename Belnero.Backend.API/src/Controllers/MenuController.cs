@@ -13,8 +13,8 @@ using Microsoft.AspNetCore.Mvc;
 namespace Belnero.Backend.Api.Controllers;
 
 /// <summary>
-/// No role or module restriction applies to any action in this controller, so every authenticated
-/// user can create, update, delete and upload.
+/// Every authenticated user can read the menus; the menus are shared by all companies, so only the
+/// Administrator role can create, update, delete and upload.
 /// </summary>
 [ApiController]
 [Route("api/[controller]")]
@@ -62,6 +62,7 @@ public class MenuController : ControllerBase
     /// <param name="request">Dados do menu</param>
     /// <param name="registerMenuUseCase">Serviço injetado</param>
     /// <returns>Menu criado</returns>
+    [Authorize(Roles = "Administrator")]
     [HttpPost]   
     [ProducesResponseType(typeof(Belnero.Shared.Response.Menu.ResponseMenu), StatusCodes.Status201Created)]
     [ProducesResponseType(StatusCodes.Status422UnprocessableEntity)]
@@ -81,6 +82,7 @@ public class MenuController : ControllerBase
     /// <param name="request">Dados atualizados do menu</param>
     /// <param name="updateMenuUseCase">Serviço injetado</param>
     /// <returns>Menu atualizado</returns>
+    [Authorize(Roles = "Administrator")]
     [HttpPut("{id:long}")]   
     [ProducesResponseType(typeof(Belnero.Shared.Response.Menu.ResponseMenu), StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
@@ -100,6 +102,7 @@ public class MenuController : ControllerBase
     /// <param name="id">ID do menu</param>
     /// <param name="deleteMenuUseCase">Serviço injetado</param>
     /// <returns>Sem conteúdo</returns>
+    [Authorize(Roles = "Administrator")]
     [HttpDelete("{id:long}")]    
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(StatusCodes.Status404NotFound)]
@@ -118,6 +121,7 @@ public class MenuController : ControllerBase
     /// <param name="iconFile">Arquivo de ícone (imagem)</param>
     /// <param name="uploadMenuIconUseCase">Serviço injetado</param>
     /// <returns>Informações da imagem enviada</returns>
+    [Authorize(Roles = "Administrator")]
     [HttpPost("upload-icon")]                
     [ProducesResponseType(typeof(Belnero.Shared.Response.Menu.ResponseUploadMenuIcon), StatusCodes.Status200OK)]
     [ProducesResponseType(StatusCodes.Status400BadRequest)]

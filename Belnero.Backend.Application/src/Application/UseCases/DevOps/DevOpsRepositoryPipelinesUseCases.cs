@@ -221,7 +221,8 @@ public sealed class DispatchRepositoryPipelineUseCase(
     /// <summary>
     /// Any deployment agent, or an "environment" input other than "development" (case-insensitive),
     /// needs the stronger non-development permission. A dispatch with no agent and no "environment"
-    /// input counts as development.
+    /// input counts as development. ExecuteCore checks it again on the inputs that are sent, once
+    /// the stored pipeline variables are merged in.
     /// </summary>
     protected override DevOpsRepositoryPermission RequiredPermission(DispatchPipelineCommand request) =>
         request.Request.DeploymentAgentId.HasValue ||
@@ -235,6 +236,8 @@ public sealed class DispatchRepositoryPipelineUseCase(
         // Stored pipeline variables are resolved first so the agent's fields, merged after them,
         // win over any stored or user input with the same key.
         var dispatchRequest = await WithPipelineVariables(command);
+        if (!IsAccessAdministrator && !DevOpsUseCaseSupport.Allows(RepositoryAccess, RequiredPermission(command with { Request = dispatchRequest })))
+            throw HttpError.Forbidden("O usuario nao possui permissao para esta operacao no repositorio.");
         if (command.Request.DeploymentAgentId.HasValue)
         {
             var agent = await agents.GetAsync(command.Request.DeploymentAgentId.Value, CompanyId, Repository.Id, command.CancellationToken)
